@@ -51,7 +51,7 @@ namespace Keysight.N5467X.FwAdapter3
             return result;
         }
 
-        internal static object[] ExecuteDynamicFwCall(string propertyOrMethodName, object[] args)
+        internal static object[] ExecuteDynamicFwCall(string propertyOrMethodName, params object[] args)
         {
             // Packed as the two parameters of the framework method: the service name, then its own
             // argument array.

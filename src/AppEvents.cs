@@ -7,7 +7,7 @@ using Keysight.DigitalTestApps.Framework.TestSteps;
 using Keysight.DigitalTestApps.Framework.TestSteps.Objects;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.N5467X.Basics;
-using Keysight.N5467X.FrameworkApi.Framework.Api.Singletons;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using Keysight.N5467X.GeneratedAppCore;
 using System.Xml;
 using System.IO;
@@ -129,7 +129,7 @@ namespace Keysight.N5467X.FwAdapter3
             if (string.Equals(testGroupName, "User Defined", StringComparison.OrdinalIgnoreCase))
             {
                 sRunState = UserDefinedGroupRunState.Started;
-                Utils.UserDefinedApp = true;
+                GeneratedAppCore.Utils.UserDefinedApp = true;
             }
 
             TestStep groupStep;
@@ -164,7 +164,7 @@ namespace Keysight.N5467X.FwAdapter3
         private void mOnUserDefinedTestGroupEnded()
         {
             if (sModel.BuildProductType != ProductType.Uda) return;
-            Utils.UserDefinedApp = false;
+            GeneratedAppCore.Utils.UserDefinedApp = false;
             // Marked Ended so a later OnRunEnded does not run the end steps again.
             sRunState = UserDefinedGroupRunState.Ended;
 
@@ -268,7 +268,7 @@ namespace Keysight.N5467X.FwAdapter3
                     // The xsi:type attribute picks the step class; an absent attribute gives an
                     // empty string.
                     string scriptTypeID = ichild.GetAttribute("xsi:type");
-                    var result = TestStep.MakeStepFromXml(scriptTypeID, ichild, FrameworkApi.Framework.UdaStepNamespace);
+                    var result = TestStep.MakeStepFromXml(scriptTypeID, ichild, FrameworkApi.Framework.Api.UdaStepNamespace);
                     return result;
                 }
             }

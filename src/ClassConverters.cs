@@ -15,7 +15,7 @@ namespace Keysight.N5467X.FwAdapter3
     /// Static conversions between framework objects and the adapter types seen by the application
     /// core.
     /// </summary>
-    public abstract class ClassConverters
+    public static class ClassConverters
     {
         public static TellArgsAdapter ToUdaType(TellArgs args)
         {
@@ -30,7 +30,7 @@ namespace Keysight.N5467X.FwAdapter3
             return result;
         }
 
-        public static PostArgs ToFwType(IFwPostArgsAdapter argsAdapter)
+        public static PostArgs ToFwType(this IFwPostArgsAdapter argsAdapter)
         {
             var result = new PostArgs
                 {
@@ -41,7 +41,7 @@ namespace Keysight.N5467X.FwAdapter3
             return result;
         }
 
-        public static TellArgs ToFwType(IFwTellArgsAdapter argsAdapter)
+        public static TellArgs ToFwType(this IFwTellArgsAdapter argsAdapter)
         {
             var result = new TellArgs
                 {
@@ -71,7 +71,7 @@ namespace Keysight.N5467X.FwAdapter3
             return result;
         }
 
-        public static MessageEventArgs ToFwType(IFwMessageEventArgsAdapter argsAdapter)
+        public static MessageEventArgs ToFwType(this IFwMessageEventArgsAdapter argsAdapter)
         {
             var result = new MessageEventArgs
                 {   Buttons = argsAdapter.Buttons, 
@@ -99,7 +99,7 @@ namespace Keysight.N5467X.FwAdapter3
             return result;
         }
 
-        public static AskForDataArgs ToFwType(IFwAskForDataArgsAdapter argsAdapter)
+        public static AskForDataArgs ToFwType(this IFwAskForDataArgsAdapter argsAdapter)
         {
             var result = new AskForDataArgs
                 {  
@@ -122,7 +122,7 @@ namespace Keysight.N5467X.FwAdapter3
             return result;
         }
 
-        public static Sicl ToFwType(IFwSiclAdapter io)
+        public static Sicl ToFwType(this IFwSiclAdapter io)
         {
             // Only adapters that wrap a real framework Sicl convert back; anything else throws.
             var result = io.FwObject as Sicl;

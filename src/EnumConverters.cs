@@ -16,7 +16,7 @@ namespace Keysight.N5467X.FwAdapter3
     /// types, in both directions. Each pair of methods must list the same members, so a member
     /// added on one side needs a case in both the ToUdaType and the ToFwType overload.
     /// </summary>
-    public abstract class EnumConverters
+    public static class EnumConverters
         {
         /// <summary>
         /// Converts a framework post type to the application's post type; any value other than
@@ -44,7 +44,7 @@ namespace Keysight.N5467X.FwAdapter3
         /// Inverse of the method above; a round trip through both returns the starting value for
         /// the three defined members.
         /// </summary>
-        public static Keysight.DigitalTestApps.Framework.Basics.PostType ToFwType(PostType postType)
+        public static Keysight.DigitalTestApps.Framework.Basics.PostType ToFwType(this PostType postType)
             {
             switch (postType)
                 {
@@ -63,7 +63,7 @@ namespace Keysight.N5467X.FwAdapter3
         /// Message severity is mapped member by member rather than by casting, so the two
         /// enumerations may differ in numeric values without affecting the result.
         /// </summary>
-        public static EMsgType ToUdaType(Keysight.DigitalTestApps.Framework.Basics.EMsgType eMsgType)
+        public static EMsgType ToUdaType(this Keysight.DigitalTestApps.Framework.Basics.EMsgType eMsgType)
             {
             switch (eMsgType)
                 {
@@ -77,12 +77,14 @@ namespace Keysight.N5467X.FwAdapter3
                     return EMsgType.Log;
                 case Keysight.DigitalTestApps.Framework.Basics.EMsgType.Warning:
                     return EMsgType.Warning;
+                case Keysight.DigitalTestApps.Framework.Basics.EMsgType.Event:
+                    return EMsgType.Event;
                 default:
                     throw new ArgumentOutOfRangeException("eMsgType");
                 }
             }
 
-        public static Keysight.DigitalTestApps.Framework.Basics.EMsgType ToFwType(EMsgType eMsgType)
+        public static Keysight.DigitalTestApps.Framework.Basics.EMsgType ToFwType(this EMsgType eMsgType)
             {
             switch (eMsgType)
                 {
@@ -96,6 +98,8 @@ namespace Keysight.N5467X.FwAdapter3
                     return Keysight.DigitalTestApps.Framework.Basics.EMsgType.Log;
                 case EMsgType.Warning:
                     return Keysight.DigitalTestApps.Framework.Basics.EMsgType.Warning;
+                case EMsgType.Event:
+                    return Keysight.DigitalTestApps.Framework.Basics.EMsgType.Event;
                 default:
                     throw new ArgumentOutOfRangeException("eMsgType");
                 }
@@ -119,7 +123,7 @@ namespace Keysight.N5467X.FwAdapter3
                 }
             }
 
-        public static Keysight.DigitalTestApps.Framework.TestSteps.EditType ToFwType(EditType editType)
+        public static Keysight.DigitalTestApps.Framework.TestSteps.EditType ToFwType(this EditType editType)
             {
             switch (editType)
                 {
@@ -151,7 +155,7 @@ namespace Keysight.N5467X.FwAdapter3
                 }
             }
 
-        public static AppUtils.SiclDevice.ConnectionType ToFwType(ConnectionType connectionType)
+        public static AppUtils.SiclDevice.ConnectionType ToFwType(this ConnectionType connectionType)
             {
             switch (connectionType)
                 {
@@ -233,7 +237,7 @@ namespace Keysight.N5467X.FwAdapter3
                 }
             }
 
-        public static ComplianceLimits.LimitsType ToFwType(LimitsType type)
+        public static ComplianceLimits.LimitsType ToFwType(this LimitsType type)
             {
             switch (type)
                 {

@@ -26,6 +26,11 @@ namespace Keysight.N5467X.FwAdapter3
 
 		#region Public Interface
 
+		public string Execute(string interaction, Evaluator evaluator)
+		{
+			return Execute(interaction, name => name, evaluator);
+		}
+
 		public string Execute(string interaction, Func<string, string> substitutor, Evaluator evaluator)
 		{
 			interaction = evaluator.SubstituteVars(interaction);

@@ -1,4 +1,4 @@
-using Keysight.DigitalTestApps.Framework.AppUtils.UserMsg;
+using static Keysight.DigitalTestApps.Framework.AppUtils.UserMsg;
 using Keysight.N5467X.FrameworkApi;
 using System.Windows.Forms;
 

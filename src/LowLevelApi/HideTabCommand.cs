@@ -1,4 +1,4 @@
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 
 namespace Keysight.N5467X.FwAdapter3.LowLevelApi
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 
 namespace Keysight.N5467X.FwAdapter3.LowLevelApi
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 
 namespace Keysight.N5467X.FwAdapter3.LowLevelApi
 {

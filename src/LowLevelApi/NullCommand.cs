@@ -24,5 +24,22 @@ namespace Keysight.N5467X.FwAdapter3.LowLevelApi
 		{
 			return (false);
 		}
+
+		internal override void ChangeInternalVariableReference(string currentName, string newName)
+		{
+		}
+
+		internal override void ChangeConfigReference(string currentName, string newName)
+		{
+		}
+
+		internal override void ChangeConnectionReference(string currentName, string newName)
+		{
+		}
+
+		override protected string Do()
+		{
+			throw new System.ArgumentException(InvalidReason);
+		}
 	}
 }

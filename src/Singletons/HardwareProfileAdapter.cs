@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.FwAdapter3;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Dca = Keysight.DigitalTestApps.Support.Dca;
 using Infiniium = Keysight.DigitalTestApps.Support.Infiniium;

@@ -37,7 +37,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 			// Copies the serialized step settings onto this instance's properties; a null
 			// navigator is rejected before this.
-			Utils.SetPropertiesFromXmlImplementation(this, xmlImplementation);
+			GeneratedAppCore.Utils.SetPropertiesFromXmlImplementation(this, xmlImplementation);
 
 			return;
 		}
@@ -127,7 +127,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 	            {
 	                // An empty instrument name falls back to the product platform, and the
 	                // property keeps that value for later runs.
-	                this.Instrument = Utils.ProductPlatform.ToString();
+	                this.Instrument = GeneratedAppCore.Utils.ProductPlatform.ToString();
 	            }
 	            var connection = Api.Singletons.IoManager.GetConnection(this.Instrument);
 	            io = connection.RealSicl.ToFwType();

@@ -50,7 +50,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		private Process mEchoConsoleProcess;
 		private String mFailureResponse;
 		private string mFailureText;
-		private GeneratedProductType mGeneratedProductType;
+		private GeneratedAppCore.GeneratedProductType mGeneratedProductType;
 		private String mMostRecentResponse;
 		Boolean mResponseContainedFailureText;
 		Boolean mResponseContainedSuccessText;
@@ -128,7 +128,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		public string GeneratedProductType
 		{
 			get { return mGeneratedProductType.ToString(); }
-			set { this.mGeneratedProductType = (GeneratedProductType)Enum.Parse(typeof(GeneratedProductType), value); }
+			set { this.mGeneratedProductType = (GeneratedAppCore.GeneratedProductType)Enum.Parse(typeof(GeneratedAppCore.GeneratedProductType), value); }
 		}
 		#endregion
 

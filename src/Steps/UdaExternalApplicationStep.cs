@@ -34,7 +34,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		#region Fields
 		private string mArgs = string.Empty;
 		private string mExecuteFullPath = string.Empty;
-		private GeneratedProductType mGeneratedProductType;
+		private GeneratedAppCore.GeneratedProductType mGeneratedProductType;
 		private string mScriptFileName = string.Empty;
 		private string mOutputFullPath = string.Empty;
 		private int mTimeInMilliSecondsRemaining;
@@ -56,7 +56,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 				throw new ArgumentException("While restoring a UdaExternalApplicationStep, encountered a null xmlImplementation.");
 			}
 
-			Utils.SetPropertiesFromXmlImplementation(this, xmlImplementation);
+			GeneratedAppCore.Utils.SetPropertiesFromXmlImplementation(this, xmlImplementation);
 		}
 		#endregion
 
@@ -141,7 +141,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		}
 
 		public string GeneratedProductType { get => mGeneratedProductType.ToString();
-			set => this.mGeneratedProductType = (GeneratedProductType) Enum.Parse(typeof(GeneratedProductType), value); }
+			set => this.mGeneratedProductType = (GeneratedAppCore.GeneratedProductType) Enum.Parse(typeof(GeneratedAppCore.GeneratedProductType), value); }
 
 		public string ScriptFileName
 		{

@@ -3,35 +3,30 @@ using System.Reflection;
 using System.Security.Permissions;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
-using Keysight.DigitalTestApps.Framework.TestSteps.Substeps;
 using Keysight.DigitalTestApps.Framework.TestSteps.Utilities;
 using Keysight.DigitalTestApps.Framework.Utility;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.Basics;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
-using Keysight.N5467X.FrameworkApi.SubStepExtensions;
 using Keysight.N5467X.GeneratedAppCore;
 using System.Xml.XPath;
 using System;
 using System.Reflection;
 using System.Xml.XPath;
 using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.DigitalTestApps.Framework.TestSteps.Substeps;
 using Keysight.DigitalTestApps.Framework.TestSteps.Utilities;
 using Keysight.DigitalTestApps.Framework.Utility;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.Basics;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.N5467X.FrameworkApi.TestStepExtensions;
 using System.Windows.Forms;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
-using Keysight.N5467X.FrameworkApi.XmlModelTranslator;
+using static Keysight.N5467X.FrameworkApi.Framework.Api;
 using Keysight.N5467X.GeneratedAppCore;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
+    using static Keysight.N5467X.FrameworkApi.Framework.Api;
     /// <summary>
     /// Final result step: reports a value checked against pass limits, with optional label, units,
     /// precision, scientific formatting and an image.

@@ -4,17 +4,17 @@ using System.Xml.XPath;
 using System.IO;
 using System.Reflection;
 using System.Security.Permissions;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
 using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.DigitalTestApps.Framework.Automated.EE5070.FW;
+using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using Keysight.N5467X.Basics;
 using Keysight.N5467X.GeneratedAppCore;
 using Keysight.N5467X.FwAdapter3.Classes;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
+    using static Keysight.N5467X.FrameworkApi.Framework.Api;
     /// <summary>
     /// Load file step: sends a SCPI load command naming a file. On a remote instrument that has a
     /// transfer command, the file is first copied to the scope under a new name.

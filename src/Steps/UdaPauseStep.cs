@@ -2,11 +2,11 @@ using System;
 using System.Reflection;
 using System.Security.Permissions;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using System.Windows.Forms;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using System.Xml.XPath;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
+using static Keysight.N5467X.FrameworkApi.Framework.Api;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
@@ -58,7 +58,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
         private void mInUiExecute(Form parent)
         {
-            var result = Singletons.Question( parent,
+            var result = StaticMethods.Ask( parent,
 @"Test paused.
 
 Press OK to resume or Cancel to abort", "Continue?", MessageBoxButtons.OKCancel, MessageBoxDefaultButton.Button1);

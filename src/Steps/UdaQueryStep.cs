@@ -23,7 +23,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			{
 				throw new ArgumentException("While restoring a UdaQueryStep, encountered a null xmlImplementation.");
 			}
-			Utils.SetPropertiesFromXmlImplementation(this, xmlImplementation);
+			GeneratedAppCore.Utils.SetPropertiesFromXmlImplementation(this, xmlImplementation);
 		}
 
 		public string Instrument { get; set; }

@@ -3,19 +3,18 @@ using System.Reflection;
 using System.Security.Permissions;
 using System.Xml.XPath;
 using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.PhysicalLayerTest.CommonTest;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.DigitalTestApps.Framework.TestSteps.Utilities;
 using Keysight.DigitalTestApps.Framework.Utility;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.Basics;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
 using Keysight.N5467X.GeneratedAppCore;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
+    using static Keysight.N5467X.FrameworkApi.Framework.Api;
     /// <summary>
     /// Report step: reports a text or numeric value with an optional image. Unlike the final result
     /// step, it has no pass limits.
@@ -157,7 +156,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                     // IndexToUseOneBased must be an integer; "1" selects the first field. If it is
                     // null or not a number, int.Parse throws.
                     int index = int.Parse( this.IndexToUseOneBased) - 1;
-                    reportedValue = Utils.GetParsedValue( reportedValue, this.ParseCharacters, index, "Text");
+                    reportedValue = GeneratedAppCore.Utils.GetParsedValue( reportedValue, this.ParseCharacters, index, "Text");
                 }
             }
             else

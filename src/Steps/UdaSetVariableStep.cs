@@ -4,16 +4,15 @@ using System.Security.Permissions;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
+using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
-using Keysight.N5467X.FrameworkApi.XmlModelTranslator;
 using Keysight.N5467X.GeneratedAppCore;
 using System.Windows.Forms;
 using System.Xml.XPath;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
+    using static Keysight.N5467X.FrameworkApi.Framework.Api;
     /// <summary>
     /// Set variable step: stores the obtained value as a text variable, a setting for Boolean and
     /// Integer types, or a numeric evaluator variable.

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Security.Permissions;
 using System.Xml.XPath;
-using Keysight.DigitalTestApps.Framework.Basics.InterProcess;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.N5467X.Basics;
 using Keysight.N5467X.FrameworkApi;

@@ -5,12 +5,9 @@ using System.Reflection;
 using System.Security.Permissions;
 using System.Threading;
 using System.Xml.XPath;
-using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.FrameworkApi.Framework;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
-using Keysight.N5467X.FrameworkApi.SubStepExtensions;
 using Keysight.N5467X.GeneratedAppCore;
 using Keysight.N5467X.Basics;
 using Keysight.N5467X.FrameworkApi;
@@ -18,6 +15,7 @@ using Keysight.DigitalTestApps.Framework.AppUtils.Utilities;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
+    using static Keysight.N5467X.FrameworkApi.Framework.Api;
     /// <summary>
     /// Base class for steps that obtain a value from an instrument query, a file, a math or text
     /// expression, or a literal. It then passes the value to DoExecute.

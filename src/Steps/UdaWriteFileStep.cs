@@ -4,11 +4,11 @@ using System.IO;
 using System.Xml.XPath;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.FrameworkApi.Framework;
-using Keysight.N5467X.FrameworkApi.Framework.Api;
 using Keysight.N5467X.GeneratedAppCore;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {
+	using static Keysight.N5467X.FrameworkApi.Framework.Api;
 	/// <summary>
 	/// The step is restored from XML by reflection, so its property names must stay as they are.
 	/// </summary>
