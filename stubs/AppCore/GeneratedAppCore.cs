@@ -35,8 +35,12 @@ namespace Keysight.N5467X.GeneratedAppCore
                 var p = FindProperty(target.GetType(), nav.LocalName);
                 if (p == null) continue;
                 var conv = TypeDescriptor.GetConverter(p.PropertyType);
-                if (p.PropertyType != typeof(string) && !conv.CanConvertFrom(typeof(string))) continue;
-                object value = p.PropertyType == typeof(string) ? nav.Value : conv.ConvertFromInvariantString(nav.Value.Trim());
+                object value;
+                if (p.PropertyType == typeof(string)) value = nav.Value;
+                else if (conv.CanConvertFrom(typeof(string))) value = conv.ConvertFromInvariantString(nav.Value.Trim());
+                else if (nav.SelectChildren(XPathNodeType.Element).Count == 0) continue;
+                // An object-typed property (e.g. a step's limits) is built from its own child elements.
+                else SetPropertiesFromXmlImplementation(value = Activator.CreateInstance(p.PropertyType), nav.Clone());
                 try { p.SetValue(target, value, null); }
                 catch (TargetInvocationException x) { throw x.InnerException; }
             } while (nav.MoveToNext(XPathNodeType.Element));
