@@ -92,7 +92,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			{
 				IEnumerable toWrite = null;
 
-				streamWriter = new StreamWriter(OutputFullPath, !append);
+				streamWriter = new StreamWriter(OutputFullPath, append);
 
 				// A double array takes precedence over a string array. The scalar is written only
 				// when both arrays are null.
@@ -114,8 +114,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 				}
 				else
 				{
-					// In this mode a line break goes before the scalar, not after it, so each
-					// later value starts on a new line.
+					// In this mode a line break goes before the scalar, not after it.
 					if (mWriteMode == WriteFileMode.WriteWithLineDelimiter)
 					{
 						streamWriter.WriteLine();
