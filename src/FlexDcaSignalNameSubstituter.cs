@@ -109,6 +109,7 @@ namespace Keysight.N5467X.FwAdapter3
 						{
 							mFinishWord(substitutor, ref workingWord, ref resultCommand);
 							resultCommand += c;
+							state = State.LookingForParameterStart;
 						}
 						else
 						{
