@@ -237,37 +237,27 @@ namespace Keysight.DigitalTestApps.Framework.Utility
             return true;
         }
 
-        public void ReportImageFile(string fullPath, string descriptor) { AddImage(fullPath, descriptor); }
+        public void ReportImageFile(string fullPath, string descriptor)
+        {
+            if (!File.Exists(fullPath)) throw new FileNotFoundException("No image file " + fullPath, fullPath);
+            FW.Run.Add(new FW.Run.Result { Descriptor = descriptor, ImagePath = fullPath });
+        }
 
         /// Scientific notation with precision significant figures (default 3), else rounded to precision decimal places.
-        internal static string Format(TestSteps.Evaluator eval, double value, string precision, bool scientific)
+        protected static string Format(TestSteps.Evaluator eval, double value, string precision, bool scientific)
         {
             int places = string.IsNullOrEmpty(precision) ? -1 : (int)eval.Evaluate(precision);
             if (scientific) return Utils.FormatSci(value, places < 0 ? 3 : places);
             return (places < 0 ? value : Utils.RoundToDouble(value, places)).ToString(CultureInfo.InvariantCulture);
-        }
-
-        internal static void AddImage(string fullPath, string descriptor)
-        {
-            if (!File.Exists(fullPath)) throw new FileNotFoundException("No image file " + fullPath, fullPath);
-            FW.Run.Add(new FW.Run.Result { Descriptor = descriptor, ImagePath = fullPath });
         }
     }
 }
 
 namespace Keysight.DigitalTestApps.Framework.TestSteps.Utilities
 {
-    public class ComplianceStep : TestStep
+    public class ComplianceStep : Utility.ReportMeasStep
     {
         public ComplianceLimits PassLimits { get; set; }
-        public string ActualDescriptor { get; set; }
-        public string ActualValue { get; set; }
-        public bool FormatNumericUsingSciNotation { get; set; }
-        public bool NeedImage { get; set; }
-        public string ImageSizeParameter { get; set; }
-        public string PrecisionLevel { get; set; }
-        public string Units { get; set; }
-        public string ExistingFullPath;
 
         /// Evaluates ActualValue, checks it against PassLimits (none: it passes) and reports it.
         public override bool ImplementPerformStep()
@@ -278,12 +268,10 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Utilities
             bool passed = limits.Evaluate(Eval, value, ref margin);
             FW.Run.Add(new FW.Run.Result
             {
-                Descriptor = ActualDescriptor, Value = Utility.ReportMeasStep.Format(Eval, value, precision, FormatNumericUsingSciNotation), Units = Units,
+                Descriptor = ActualDescriptor, Value = Format(Eval, value, precision, FormatNumericUsingSciNotation), Units = Units,
                 Limits = ComplianceLimits.MakeLimitSummary(limits.Type, limits.Min, limits.Max), Passed = passed, Margin = margin, ImagePath = ExistingFullPath
             });
             return true;
         }
-
-        public void ReportImageFile(string fullPath, string descriptor) { Utility.ReportMeasStep.AddImage(fullPath, descriptor); }
     }
 }
