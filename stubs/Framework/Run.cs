@@ -109,6 +109,8 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
             /// Recorded from LoadSupportLayer and SetHardwareProfile.
             public static string SupportLayerDir { get; internal set; }
             public static string HardwareProfile { get; internal set; }
+            /// Service names ExecuteDynamicService answers with NotImplementedException, as an older host would.
+            public static HashSet<string> Unanswered { get; } = new HashSet<string>();
 
             /// True for localhost, 127.0.0.1 and this machine's name, also as the host part of "TCPIP0::host::inst0::INSTR".
             internal static bool IsSiclAddressLocal(string siclAddress)
@@ -122,6 +124,7 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
         /// Host services the adapter looks up by name; an unknown name throws NotImplementedException.
         public static object[] ExecuteDynamicService(string name, object[] args)
         {
+            if (HostProfile.Unanswered.Contains(name)) throw new NotImplementedException(name);
             switch (name)
             {
                 case "PrimaryInstrumentNickname": return new object[] { HostProfile.PrimaryInstrumentNickname };

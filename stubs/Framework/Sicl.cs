@@ -49,11 +49,12 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             return new Sicl(device, instrument);
         }
 
-        /// A connection to the instrument last given this address (else a new one keyed by it).
+        /// A connection to the instrument last given this address; none there fails as a real I/O timeout would.
         internal static Sicl ForAddress(string address)
         {
             var instrument = SimInstrument.FindByAddress(address);
-            return Create(new SiclDevice { DeviceName = instrument == null ? null : instrument.Name, Address = address });
+            if (instrument == null) throw new SiclIOException("No instrument answers at " + address + ".");
+            return Create(new SiclDevice { DeviceName = instrument.Name, Address = address });
         }
 
         public SimInstrument Instrument { get; }
