@@ -15,11 +15,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
 {
     public class FormTests : HostTest
     {
-        static T Find<T>(Form f, string name) where T : Control
-        {
-            return (T)f.Controls.Find(name, true).Single();
-        }
-
         static void Pick(Form f, params int[] indexes)
         {
             var list = Find<ListBox>(f, "lstItemNames");

@@ -30,11 +30,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             WhenShown<DataInputDlg>(d => { d.Data = text; d.DialogResult = DialogResult.OK; }, () => Data(type, name, extra));
         }
 
-        static Control Find(Form form, string name)
-        {
-            return form.Controls.Find(name, true)[0];
-        }
-
         [Fact]
         public void UserMessageTellsPostsAndAsks()
         {
@@ -86,8 +81,8 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             UserMsg.RemoteSuppressAllMessages = false;
             WhenShown<UserConfigComboDialog>(d =>
             {
-                ((ComboBox)Find(d, "cmbUserData")).SelectedIndex = 1;
-                ((Button)Find(d, "btnOK")).PerformClick();
+                Find<ComboBox>(d, "cmbUserData").SelectedIndex = 1;
+                Find<Button>(d, "btnOK").PerformClick();
             }, () => Data("Config", "t5cfg"));
             Assert.Equal("b", Config.GetInstance().GetVariable("t5cfg"));
             Assert.Throws<UserCancelledTestException>(() => WhenShown<UserConfigComboDialog>(d => d.Cancel(), () => Data("Config", "t5cfg")));

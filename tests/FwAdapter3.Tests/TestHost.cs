@@ -58,6 +58,12 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             get { return File.Exists(UserMsg.LogPath) ? File.ReadAllText(UserMsg.LogPath) : string.Empty; }
         }
 
+        /// <summary>The one control of that name on a dialog, as its designer names it.</summary>
+        protected static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
         /// <summary>Runs answer on the first visible form of type T that opens while run runs.</summary>
         protected static void WhenShown<T>(Action<T> answer, Action run) where T : Form
         {
