@@ -169,7 +169,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                 while (!reader.EndOfStream)
                     {
                     string line = reader.ReadLine();
-                    if (string.IsNullOrEmpty(line))
+                    if (string.IsNullOrWhiteSpace(line))
                         continue;
 
                     line = line.Trim();

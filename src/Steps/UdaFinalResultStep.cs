@@ -21,7 +21,6 @@ using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.Basics;
 using Keysight.N5467X.FrameworkApi;
 using System.Windows.Forms;
-using static Keysight.N5467X.FrameworkApi.Framework.Api;
 using Keysight.N5467X.GeneratedAppCore;
 
 namespace Keysight.N5467X.FwAdapter3.Steps

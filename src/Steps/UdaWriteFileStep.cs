@@ -79,9 +79,9 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			switch (mWriteMode)
 			{
 				case WriteFileMode.Write:
-				case WriteFileMode.WriteWithLineDelimiter:
 					append = false;
 					break;
+				case WriteFileMode.WriteWithLineDelimiter:
 				case WriteFileMode.Append:
 					append = true;
 					break;
@@ -114,7 +114,8 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 				}
 				else
 				{
-					// In this mode a line break goes before the scalar, not after it.
+					// In this mode a line break goes before the scalar, not after it, so each
+					// later value starts on a new line.
 					if (mWriteMode == WriteFileMode.WriteWithLineDelimiter)
 					{
 						streamWriter.WriteLine();

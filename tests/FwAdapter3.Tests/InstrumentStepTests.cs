@@ -66,7 +66,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             var file = Path.Combine(folder, "t4.scpi");
             bool made = !Directory.Exists(folder);
             Directory.CreateDirectory(folder);
-            File.WriteAllText(file, "*OPC?\n# note\n\n  // set\n/x\n:TIMebase:SCALe 1\n*opc?\n  :CHANnel1:DISPlay ON\n");
+            File.WriteAllText(file, "*OPC?\n# note\n\n \t\n  // set\n/x\n:TIMebase:SCALe 1\n*opc?\n  :CHANnel1:DISPlay ON\n");
             try
             {
                 Step<UdaCommandFileStep>("<FileName>t4.scpi</FileName><Instrument>T4File</Instrument>").PerformStep();

@@ -84,10 +84,10 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             string path = PathOf("out.txt", "old");
             Write("Literal", "7", "Write", path);
             Assert.Equal("7", File.ReadAllText(path));
-            Write("Literal", "8", "Append", path);
-            Assert.Equal("78", File.ReadAllText(path));
+            Write("Literal", "8", "WriteWithLineDelimiter", path);
             Write("Literal", "9", "WriteWithLineDelimiter", path);
-            Assert.Equal(Environment.NewLine + "9", File.ReadAllText(path));
+            Write("Literal", "0", "Append", path);
+            Assert.Equal(new[] { "7", "8", "90" }, File.ReadAllLines(path));
             var x = Assert.Throws<ArgumentException>(() => Write("Literal", "1", "Write", "bare.txt"));
             Assert.Contains("at least one directory", x.Message);
         }
