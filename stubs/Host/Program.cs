@@ -2,6 +2,7 @@
 // Host.exe <folder> points the framework at the folder, loads the adapter's [ATEApplication] sink,
 // calls its events in the framework's order for one run, then prints the results, the log and the I/O.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -60,7 +61,19 @@ static class Program
             Console.WriteLine("== " + instrument.Name + " received");
             foreach (var line in instrument.Received) Console.WriteLine(line);
         }
+        // What the low-level commands changed, which the real host would show on its screen.
+        Console.WriteLine("== Host state");
+        PrintState("hidden configs", FW.Configs.Hidden);
+        PrintState("hidden tabs", FW.View.HiddenTabs);
+        PrintState("hidden test groups", FW.Tests.HiddenTestGroups);
+        PrintState("hidden tests", FW.Tests.HiddenTests);
+        PrintState("selected tests", FW.Automation.SelectedTests);
         return exitCode;
+    }
+
+    static void PrintState<T>(string label, IEnumerable<T> items)
+    {
+        if (items.Any()) Console.WriteLine(label + ": " + string.Join(", ", items));
     }
 
     // The test groups that run.xml starts steps for, in file order.
