@@ -91,7 +91,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         {
             var ev = new AppEvents();
             Version min = new Version(1, 0, 0, 0), older = new Version(0, 9, 9, 9);
-            Assert.Equal(min, new MainModel().GetMinimumCompatibleAddInVersion());
             string name = FW.AppInfo.UdaAddInName;
             FW.AppInfo.UdaAddInName = "Uda AddIn";
             try

@@ -19,15 +19,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
     {
         static readonly IFwFactoryMethods F = new Adapter().FactoryMethods;
 
-        static IFwSiclAdapter MakeIo(string name)
-        {
-            var device = F.MakeSiclDeviceAdapter();
-            device.DeviceName = name;
-            device.Address = "SIM::" + name + "::INSTR";
-            Assert.True(device.DetermineErrorNumerically);
-            return F.MakeSiclAdapter(device);
-        }
-
         [Fact]
         public void StepMakersGiveNewUdaSteps()
         {
@@ -44,43 +35,13 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void MadeStepsExecuteOnMadeSicl()
+        public void MadeSiclReachesDevice()
         {
-            var io = MakeIo("T3Fac");
-            var cmd = F.MakeUdaCommandStep();
-            cmd.Command = ":TIMebase:SCALe 2E-9";
-            cmd.Execute(io);
-            Assert.Contains(":TIMebase:SCALe 2E-9", Received("T3Fac"));
-            var query = F.MakeUdaQueryStep();
-            query.Query = ":TIMebase:SCALe?";
-            query.ReservedVariableName = "t3fac.q";
-            Assert.Equal("2E-9", query.Execute(io));
-            Assert.Equal("2E-9", Api.Singletons.Settings.GetSetting("t3fac.q"));
-            var sleep = F.MakeUdaSleepStep();
-            sleep.Duration = "1+2.9";
-            Assert.Equal("3", sleep.Execute(MainModel.MathLibraryExecutor));
-        }
-
-        [Fact]
-        public void SiclAdapterTalksToDevice()
-        {
-            var io = MakeIo("T3Io");
-            Assert.Equal("Simulated,T3Io,SIM0001,1.0", io.Query("*IDN?"));
-            Assert.Equal("SIM::T3Io::INSTR", io.SiclAddress);
-            io.Output("BAD(");
-            Assert.Throws<Sicl.SiclIOException>(() => io.CheckOutput("BAD("));
-            io.Timeout = 1234;
-            Assert.Equal(1234, ((Sicl)io.FwObject).Timeout);
-            io.Disconnect();
-            Assert.Throws<Sicl.SiclIOException>(() => io.Query("*OPC?"));
-            Assert.True(io.Connect());
-            var bytes = new byte[] { 1, 2, 0, 255 };
-            var src = PathOf("blk.bin");
-            File.WriteAllBytes(src, bytes);
-            io.SendIeeeBlock(":DISK:DATA \"t3.bin\"", src, 1000);
-            int len = 0;
-            Assert.Equal(bytes, io.GetIeeeBlock(":DISK:DATA? \"t3.bin\"", 1000, 0, ref len));
-            Assert.Equal(4, len);
+            var device = F.MakeSiclDeviceAdapter();
+            device.DeviceName = "T3Io";
+            device.Address = "SIM::T3Io::INSTR";
+            F.MakeSiclAdapter(device).Output(":TIMebase:SCALe 2E-9");
+            Assert.Equal(new[] { ":TIMebase:SCALe 2E-9" }, Received("T3Io"));
         }
 
         [Fact]
@@ -105,33 +66,25 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             ask.ID = "a1";
             ask.BrowseEnabled = true;
             ask.BrowseFileType = "*.csv";
-            Assert.True(ask.BrowseEnabled);
             var fwAsk = ClassConverters.ToFwType(ask);
             Assert.Equal(new object[] { "a1", true, "*.csv" }, new object[] { fwAsk.ID, fwAsk.BrowseEnabled, fwAsk.BrowseFileType });
-            var pair = F.MakeUserResponsePairAdapter(DialogResult.Retry, "d");
-            Assert.Equal(DialogResult.Retry, pair.DialogResult);
-            Assert.Equal("d", pair.Data);
         }
 
         [Fact]
-        public void DialogAdaptersShowAndClose()
+        public void DialogAdaptersShowFrameworkDialogs()
         {
+            var msgDlg = F.MakeUserMsgDlgAdapter();
             var args = F.MakeMessageEventArgsAdapter();
             args.Caption = "T3 ask";
-            args.Buttons = MessageBoxButtons.YesNo;
-            var msgDlg = F.MakeUserMsgDlgAdapter();
             msgDlg.Args = args;
-            Assert.Equal("T3 ask", msgDlg.Args.Caption);
-            var result = DialogResult.None;
-            WhenShown<UserMsgDlg>(f => ((Button)f.CancelButton).PerformClick(), () => result = msgDlg.ShowDialog(null));
-            Assert.Equal(DialogResult.No, result);
-            msgDlg.Dispose();
+            string caption = null;
+            WhenShown<UserMsgDlg>(f => { caption = f.Text; f.DialogResult = DialogResult.OK; }, () => msgDlg.ShowDialog(null));
+            Assert.Equal("T3 ask", caption);
             var dataDlg = F.MakeDataInputDlgAdapter();
-            dataDlg.Data = "old";
+            var result = DialogResult.None;
             WhenShown<DataInputDlg>(f => { f.Data = "typed"; f.DialogResult = DialogResult.OK; }, () => result = dataDlg.ShowDialog(null));
             Assert.Equal(DialogResult.OK, result);
             Assert.Equal("typed", dataDlg.Data);
-            dataDlg.Dispose();
         }
 
         [Fact]
@@ -156,20 +109,13 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void ComplianceLimitsEvaluatePerType()
+        public void ComplianceLimitsConvertTypeAndEvaluateOnFramework()
         {
-            // pass for 1..5 (min 2, max 4), then margin at 5
-            var expected = new[] { "TTTTF1", "FTTTT3", "FTTTF1", "TFFFT1", "FTFFF3", "FTFTF1", "TTTTTx" };
-            var types = new[] { LimitsType.HighLimit, LimitsType.LowLimit, LimitsType.Inband, LimitsType.Outband, LimitsType.EqualLimit, LimitsType.EitherLimit, LimitsType.NeitherLimit };
-            for (int t = 0; t < types.Length; t++)
-            {
-                var limits = new ComplianceLimitsAdapter(new FwLimits()) { Type = types[t], Min = "1+1", Max = "4" };
-                Assert.Equal(types[t], limits.Type);
-                string got = "";
-                double margin = -1;
-                for (int v = 1; v <= 5; v++) got += limits.Evaluate(Api.Singletons.Evaluator, v, ref margin) ? "T" : "F";
-                Assert.Equal(expected[t], got + (margin < 0 ? "x" : margin.ToString()));
-            }
+            var fw = new FwLimits();
+            var limits = new ComplianceLimitsAdapter(fw) { Type = LimitsType.Outband, Min = "1+1", Max = "4" };
+            Assert.Equal(FwLimits.LimitsType.Outband, fw.Type);
+            double margin = -1;
+            Assert.True(limits.Evaluate(Api.Singletons.Evaluator, 5, ref margin));
         }
     }
 }

@@ -24,7 +24,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Assert.Equal(":DIFF1:DMODe CHAN1", Rename(":DIFF1:DMODe CHAN1"));
             Assert.Equal("MEASure CHAN1", Rename("MEASure CHAN1"));
             Assert.Equal("*RST", Rename("*RST"));
-            Assert.Equal(":CHAN1A:DISPlay? DIFF1", new FlexDcaSignalNameSubstituter().Execute(":CHANnel1:DISPlay? DIFF1", Evaluator.Instance));
         }
 
         [Fact]

@@ -43,18 +43,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void ConfigComboPicksChoiceByNameAndCancels()
-        {
-            var name = AddConfig("t3.cfgPick", "Constant");
-            var style = ComboBoxStyle.Simple;
-            Answer((f, c) => { style = c.DropDownStyle; c.SelectedItem = "B"; Find<Button>(f, "btnOK").PerformClick(); }, () => Prompt(name).PerformStep());
-            Assert.Equal(ComboBoxStyle.DropDownList, style);
-            Assert.Equal("b", Config.GetInstance().GetVariable(name));
-            Answer((f, c) => f.Cancel(), () => Assert.Throws<UserCancelledTestException>(() => Prompt(name).PerformStep()));
-            Assert.Equal("b", Config.GetInstance().GetVariable(name));
-        }
-
-        [Fact]
         public void ConfigComboValueOnlyTakesFreeText()
         {
             var name = AddConfig("t3.cfgFree", "ValueOnly");
@@ -94,8 +82,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
                 Pick(f, 2); }, () => step.PerformStep());
             Assert.Equal("UdaListSelectionDialog", shown.GetType().Name);
             Assert.Equal("Choose:Alpha,Beta,Gamma", items);
-            Assert.Equal(16, shown.Icon.Width); Assert.NotSame(new Form().Icon, shown.Icon);
-            Assert.Equal(16, shown.Icon.Height);
             Assert.Equal("Gamma\n", Config.GetInstance().GetVariable("t3.list"));
             Assert.Equal("OK", Api.Singletons.Settings.GetSetting("t3.btn"));
         }

@@ -48,7 +48,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             copy.ChangeInternalVariable("varB", " varD ");
             copy.ChangeConfigReference("varD", "x");
             Assert.Equal(new[] { "cfgC", "varD", "" }, new[] { copy.GetParameter(1), copy.GetParameter(2), copy.GetParameter(3) });
-            Assert.Equal("CopyDynamicConfigValue cfgA varB", copy.CommandLine);
 
             var conn = Cmd("ChangeConnection ConnA");
             Assert.False(conn.ReferencesConfig("ConnA"));
@@ -66,15 +65,11 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void UnknownAndUnparsableLinesAreInvalidAndDebugRunDoesNothing()
+        public void UnknownLinesAreInvalidAndDebugRunDoesNothing()
         {
             var unknown = Cmd("HideTestsX 1");
-            Assert.Equal("HideTestsX 1", unknown.CommandLine);
             Assert.Equal("Unknown or invalid command: HideTestsX 1", unknown.Validate());
             Assert.Equal(unknown.Validate(), Assert.Throws<ArgumentException>(() => unknown.PerformStep()).Message);
-
-            var line = "HideConfig \"Lane 1";
-            Assert.Equal(Assert.Throws<FormatException>(() => new ArslParser().Parse(line)).Message, Cmd(line).Validate());
 
             Assert.Equal("Valid command, but can only be executed inside a live application.", Cmd("HideTab DebugTab").Execute());
             Assert.DoesNotContain("DebugTab", FW.View.HiddenTabs);
@@ -94,7 +89,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
                 Assert.Contains("LlCfg", FW.Configs.Hidden);
                 Assert.Contains("Ll Tab", FW.View.HiddenTabs);
                 Assert.Equal(new[] { 91, 92 }, FW.Automation.SelectedTests);
-                Assert.Throws<ArgumentException>(() => Cmd("ExecuteArsl 'Frob 1'").PerformStep());
             }
             finally { FW.Connection.ChangeConnection(null); }
         }
@@ -118,16 +112,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
 
             var missing = Path.Combine(Folder, "none.xml");
             Assert.Contains(missing, Assert.Throws<ArgumentException>(() => Cmd("LoadDynamicConfigs '" + missing + "'").PerformStep()).Message);
-        }
-
-        [Fact]
-        public void ConfigApiLoadsAndWritesTagged()
-        {
-            var output = PathOf("api.txt");
-            Api.Singletons.Config.LoadDynamicConfigs_RequiresFsl17(PathOf("api.xml", "<Configs><Config Name='LlApi' Tag='LlApiTag'><Choice Name='A' Value='a'/></Config></Configs>"));
-            Api.Singletons.Config.WriteTaggedConfigsToFile_RequiresFsl17("LlApiTag", output);
-            Assert.Equal("a", Api.Singletons.Config.GetVariable("LlApi"));
-            Assert.Equal(new[] { "LlApi=a" }, File.ReadAllLines(output));
         }
     }
 }

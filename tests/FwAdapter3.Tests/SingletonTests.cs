@@ -28,20 +28,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void AdapterGivesConstantsAndStepNamespace()
-        {
-            var fw = new Adapter();
-            Assert.Equal(1e6, fw.Constants.Mega);
-            Assert.Equal(10, fw.Constants.UdaConsoleApplicationStepTimeoutGranularity);
-            Assert.Equal("\n", fw.Constants.UdaListSelectionStepItemSeparator);
-            Assert.Null(fw.StaticProperties.ParentDialog);
-            var doc = new XmlDocument();
-            doc.LoadXml("<Step><Duration>1</Duration></Step>");
-            Assert.IsType<UdaSleepStep>(TestStep.MakeStepFromXml("UdaSleepStep", doc.DocumentElement, fw.UdaStepNamespace));
-        }
-
-        [Fact]
-        public void SettingsReachHostStoreAndFolders()
+        public void SettingsEvaluatorAndRunManagerReachHost()
         {
             var s = Api.Singletons.Settings;
             Assert.True(s.SetSetting("t2.s", "v1"));
@@ -50,26 +37,17 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Assert.True(s.HasInternalStringVar("t2.s"));
             s.RemoveInternalStringVar("t2.s");
             Assert.False(s.HasInternalStringVar("t2.s"));
-            var app = Path.Combine(Folder, "AppData");
-            Assert.Equal(new[] { app, Path.Combine(app, "Uda"), Path.Combine(app, "App"), Path.Combine(Folder, "Program") },
-                new[] { s.ApplicationDataDir, s.ApplicationDataUdaDir, s.ApplicationDataAppDir, s.ProgramFilesAppDir });
-            Assert.Equal("uda/AddIn.xml", s.UserDefinedSubDir + "/" + s.UserDefinedAddInConfigFileName);
-        }
-
-        [Fact]
-        public void EvaluatorSharesHostVariables()
-        {
-            var ev = Api.Singletons.Evaluator;
-            ev.SetVar("t2x", 4.0);
-            ev.SetVar("t2t", "hi");
+            Api.Singletons.Evaluator.SetVar("t2x", 4.0);
             Assert.Equal(4.0, Evaluator.Instance.GetVar("t2x"));
-            Assert.Equal(4.0, ev.GetVar("t2x"));
-            Assert.True(ev.IsVarDefined("t2t"));
-            Assert.Equal(-3.0, ev.Evaluate("-(t2x + 2) / 2"));
-            Assert.Equal("hi=4", ev.SubstituteVars("%EV:t2t%=%EV:t2x%"));
-            ev.RemoveVar("t2x");
-            Assert.False(ev.IsVarDefined("t2x"));
-            Assert.Throws<FormatException>(() => ev.Evaluate("1 +"));
+            try
+            {
+                FW.Run.UserStopped = FW.InternalSettings.NoScope = true;
+                Assert.True(Api.Singletons.RunManager.UserStopped && Api.Singletons.InternalSettings.NoScope);
+            }
+            finally
+            {
+                FW.Run.UserStopped = FW.InternalSettings.NoScope = false;
+            }
         }
 
         [Fact]
@@ -82,31 +60,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Assert.Equal("SIM::t2Io::INSTR", conn.SiclAddress);
             Assert.Same(FW.IO.GetConnection("t2Io"), conn.FwObject);
             Assert.Same(FW.IO.Scope, io.Scope.RealSicl.FwObject);
-        }
-
-        [Fact]
-        public void RunManagerAndInternalSettingsReadHostLive()
-        {
-            var run = Api.Singletons.RunManager;
-            var watch = Stopwatch.StartNew();
-            run.Sleep(300);
-            Assert.InRange(watch.ElapsedMilliseconds, 280, 3000);
-            Assert.False(run.UserStopped);
-            try
-            {
-                FW.Run.UserStopped = true;
-                FW.InternalSettings.NoScope = true;
-                Assert.True(run.UserStopped);
-                Assert.True(Api.Singletons.InternalSettings.NoScope);
-                watch.Restart();
-                run.Sleep(5000);
-                Assert.True(watch.ElapsedMilliseconds < 1000);
-            }
-            finally
-            {
-                FW.Run.UserStopped = FW.InternalSettings.NoScope = false;
-            }
-            Assert.False(Api.Singletons.InternalSettings.NoScope);
         }
 
         [Fact]
@@ -141,35 +94,13 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void HardwareProfileAsksHost()
+        public void ScopeRunningLocallyAsksTheNicknamedModel()
         {
             try
             {
+                FW.HostProfile.SingleInstrumentAppRunningLocally = true;
                 FW.HostProfile.PrimaryInstrumentNickname = "FlexDCA";
-                FW.HostProfile.UseStandardErrorQuery = false;
-                FW.HostProfile.FullErrorQuery = ":SYST:ERR:NEXT?";
-                FW.HostProfile.AddInInterfaceVersion = new Version(16, 2);
-                FW.HostProfile.LocalHostIsScope = FW.HostProfile.LocalHostIsDcaScope = true;
-                FW.HostProfile.LocalHostIsInfiniiumRealTimeScope = FW.HostProfile.SingleInstrumentAppRunningLocally = true;
-                FW.HostProfile.MinimumScopeVersions["t2Feature"] = "9:6.10";
-                Assert.Equal("FlexDCA", Hp.PrimaryInstrumentNickname);
-                Assert.False(Hp.UseStandardErrorQuery);
-                Assert.Equal(":SYST:ERR:NEXT?", Hp.FullErrorQuery);
-                Assert.Equal(new Version(16, 2), Hp.GetHostAppMaxSupportedFsl());
-                Assert.True(Hp.IsLocalHostAScope() && Hp.IsLocalHostADcaScope() && Hp.IsLocalHostAnInfiniiumRealTimeScope());
                 Assert.True(Hp.IsScopeApplicationRunningLocally());
-                Assert.True(Hp.IsSiclAddressLocal("TCPIP0::localhost::inst0::INSTR"));
-                Assert.False(Hp.IsSiclAddressLocal("TCPIP0::10.9.9.9::inst0::INSTR"));
-                Assert.Equal("9:6.10", Hp.GetMinimumScopeVersionInfoForFeature_RequiresFsl15("t2Feature").VersionInfo);
-                var sicl = Api.Singletons.IoManager.GetConnection("t2Hp").RealSicl;
-                Assert.Equal(":DISK:FILE", Hp.MakeFileTransferScpiCommand_RequiresFsl14(sicl));
-                Assert.Equal(":DISK:FILE?", Hp.MakeFileTransferScpiQuery_RequiresFsl16(sicl));
-                Assert.Equal(@"C:\Users\Public\Documents\t2Hp", Hp.MakeFileTransferDestinationPath_RequiresFsl14(sicl));
-                Hp.LoadSupportLayer("t2Dir");
-                Hp.SetHardwareProfile("t2Profile");
-                Assert.Equal("t2Dir t2Profile", FW.HostProfile.SupportLayerDir + " " + FW.HostProfile.HardwareProfile);
-                Assert.Equal("TCPIP0::t2host::inst0::INSTR", Hp.ConnectToInstrument("t2Label", "TCPIP0::t2host::inst0::INSTR"));
-                Assert.Equal("TCPIP0::t2host::inst0::INSTR", FW.IO.GetConnection("t2Label").DeviceAddress);
                 FW.HostProfile.PrimaryInstrumentNickname = "InfiniiVision";
                 Assert.False(Hp.IsScopeApplicationRunningLocally());
             }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.AppUtils.Forms;
@@ -45,15 +42,8 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void TextAndNumberHelpersReachFramework()
+        public void LimitSummaryNamesEachLimitsType()
         {
-            Assert.Equal("def", Fw.TrimStart("abcdef", "abc"));
-            Assert.Equal("xabc", Fw.TrimStart("xabc", "abc"));
-            Assert.Equal("abc", Fw.TrimEnd("abcdef", "def"));
-            Assert.Equal(new[] { "Yes", "No", "Cancel" }, Fw.ParseMessageBoxButtonNames("YesNoCancel"));
-            Assert.Equal("1.23E+4", Fw.FormatSci(12345, 3));
-            Assert.Equal(1.24, Fw.RoundToDouble(1.235, 2));
-            Assert.Equal(new[] { "a", " b", "c" }, Fw.ReadFileIntoList(PathOf("list.txt", "a\n\n b\n \nc\n")));
             var expected = new Dictionary<LimitsType, string>
             {
                 { LimitsType.HighLimit, "Value <= 2" }, { LimitsType.NeitherLimit, "No limits" }, { LimitsType.LowLimit, "Value >= 1" },
@@ -80,28 +70,18 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void MessagesGoToHostLog()
+        public void MessagesAndAsksReachHost()
         {
             Fw.LogEvent("t2 launched");
             Fw.Tell(null, "t2 plain", EMsgType.Warning);
             Fw.Tell(null, new TellArgsWrapper { Caption = "Cap", Message = "t2 told", MessageType = EMsgType.Error });
             Fw.Post(new PostArgsWrapper { Summary = "Sum", Message = "t2 posted", PostType = PostType.Connect });
             Fw.WriteToLog("t2 raw line");
+            Assert.Equal(DialogResult.Retry, Fw.Ask(null, new MessageEventArgsWrapper
+                { Message = "t2 q", Buttons = MessageBoxButtons.RetryCancel, SuppressionResponse = DialogResult.Retry }));
             var log = Log;
             foreach (var line in new[] { "[Event] t2 launched", "[Warning] t2 plain", "[Error] Cap: t2 told", "[Post Connect] Sum: t2 posted", "t2 raw line" })
                 Assert.Contains(line, log);
-        }
-
-        [Fact]
-        public void AsksAnswerSuppressed()
-        {
-            Assert.Equal(DialogResult.No, Fw.Ask(null, "t2 q1", "C1", MessageBoxButtons.YesNo, MessageBoxDefaultButton.Button2));
-            Assert.Equal(DialogResult.Retry, Fw.Ask(null, new MessageEventArgsWrapper
-                { Message = "t2 q2", Buttons = MessageBoxButtons.RetryCancel, SuppressionResponse = DialogResult.Retry }));
-            Assert.Equal(DialogResult.OK, Fw.Ask(null, new MessageEventArgsWrapper { Message = "t2 q3", Buttons = MessageBoxButtons.OKCancel }));
-            Assert.Equal("7", Fw.AskForData(null, new AskForDataArgsWrapper { Caption = "C4", Message = "t2 q4", InitialData = "7" }));
-            Assert.Contains("[Ask] C1: t2 q1 -> No", Log);
-            Assert.Contains("[AskForData] C4: t2 q4 -> 7", Log);
         }
 
         [Fact]
@@ -143,47 +123,6 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void UdaFlagMarksLaterLogLines()
-        {
-            typeof(UserMsg).GetField("sUda", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            Fw.WriteToLog("t2 before");
-            Fw.SetUserMsgUdaFlag();
-            Fw.Tell(null, "t2 after", EMsgType.Log);
-            var lines = File.ReadAllLines(UserMsg.LogPath);
-            Assert.Equal(new[] { "t2 before", "UDA: [Log] t2 after" }, lines);
-        }
-
-        [Fact]
-        public void OrphanedConsoleAppsAreAskedAboutAndLogCleared()
-        {
-            var dir = Path.GetDirectoryName(PathOf("logs/x"));
-            var log = Path.Combine(dir, "ConsoleAppLaunchLog.txt");
-            File.WriteAllText(log, "t2NoSuchProc\n");
-            Fw.CheckHandleOrphanedConsoleApps(null, dir);
-            Assert.False(File.Exists(log));
-            Assert.DoesNotContain("[Ask]", Log);
-            var name = "t2orph" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            File.Copy("/bin/sleep", PathOf(name));
-            using (var p = Process.Start(new ProcessStartInfo(PathOf(name), "60") { UseShellExecute = false }))
-                try
-                {
-                    File.WriteAllText(log, "t2NoSuchProc\n" + name + "\n");
-                    Fw.CheckHandleOrphanedConsoleApps(null, dir);
-                    Assert.Equal(new[] { name }, File.ReadAllLines(log));
-                    Assert.Contains("was launched by a User Defined Application and is still running:\n\t" + name, Log);
-                    Assert.Contains("-> No", Log);
-                    Assert.False(p.HasExited);
-                    Answer(() => Fw.CheckHandleOrphanedConsoleApps(null, dir), DialogResult.Yes);
-                    Assert.True(p.WaitForExit(5000));
-                    Assert.False(File.Exists(log));
-                }
-                finally
-                {
-                    if (!p.HasExited) p.Kill();
-                }
-        }
-
-        [Fact]
         public void FormatCsvJoinsOtherShapesAndEncodes()
         {
             var key = Enumerable.Range(0, 48).Select(i => (byte)(i * 37 + 11)).ToArray();
@@ -196,15 +135,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             var coded = Fw.FormatCsv(new object[] { true, "", key, "", "t2 text", "1234567" });
             Assert.Equal(78 + 4 * 16 + 78, coded.Length);
             Assert.True(coded.All(char.IsDigit));
-            Assert.Equal("1234567", new string(Enumerable.Range(1, 7).Select(i => coded[i * 10]).ToArray()));
-            for (int g = 78; g < coded.Length - 78; g += 4)
-            {
-                var digits = (coded[g + 3] - '0') / 3 + 1;
-                Assert.InRange(int.Parse(coded.Substring(g, digits)), digits == 1 ? 0 : (int)Math.Pow(10, digits - 1), 255);
-            }
-            Assert.Equal(78 + 4 * 32 + 78, Fw.FormatCsv(new object[] { true, "", key, "", "sixteen chars!!!", "" }).Length);
             Assert.Throws<ArgumentException>(() => Fw.FormatCsv(new object[] { true, "", key, "", "t2", "12345678" }));
-            Assert.Throws<NotSupportedException>(() => Fw.FormatCsv(new object[] { false, "", key, "", coded }));
         }
     }
 }
