@@ -1,9 +1,6 @@
 // Part of the stand-in for the application core (Keysight.N5467X.*): Api, the argument wrappers, SiclWrapper, ScopeVersionContainer.
 using System;
-using System.Reflection;
 using System.Windows.Forms;
-
-[assembly: AssemblyVersion("1.0.0.0")]
 
 namespace Keysight.N5467X.FrameworkApi.Framework
 {

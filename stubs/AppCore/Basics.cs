@@ -62,16 +62,12 @@ namespace Keysight.N5467X.Basics
     public static class BasicUtils
     {
         // Process names of a real-time scope application on the local machine.
-        static readonly string[] ScopeProcessNames = { "Infiniium" };
+        static readonly string[] sScopeProcessNames = { "Infiniium" };
 
         /// <summary>True only when a real-time scope application is running on this machine.</summary>
         public static bool IsLocalHostAnInfiniiumRealTimeScope
         {
-            get
-            {
-                try { return ScopeProcessNames.Any(n => Process.GetProcessesByName(n).Length > 0); }
-                catch (Exception) { return false; }
-            }
+            get { return sScopeProcessNames.Any(n => Process.GetProcessesByName(n).Length > 0); }
         }
 
         /// <summary>Kills every process of that name except this one.</summary>
@@ -79,15 +75,8 @@ namespace Keysight.N5467X.Basics
         {
             int self = Process.GetCurrentProcess().Id;
             foreach (var p in Process.GetProcessesByName(processName))
-            {
-                try
-                {
+                using (p)
                     if (p.Id != self) { p.Kill(); p.WaitForExit(5000); }
-                }
-                catch (InvalidOperationException) { }
-                catch (System.ComponentModel.Win32Exception) { }
-                finally { p.Dispose(); }
-            }
         }
     }
 

@@ -17,7 +17,7 @@ namespace Keysight.N5467X.GeneratedAppCore
 {
     public static class Utils
     {
-        static readonly Regex MeasData = new Regex(@"^\s*:?MEAS[A-Z]*:(?<name>[^\s;?]+?):DATA\?(\s.*)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex sMeasData = new Regex(@"^\s*:?MEAS[A-Z]*:(?<name>[^\s;?]+?):DATA\?(\s.*)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         public static bool UserDefinedApp { get; set; }
 
@@ -76,13 +76,13 @@ namespace Keysight.N5467X.GeneratedAppCore
         /// <summary>True for a real-time scope measurement data query such as ":MEASure:VAVerage:DATA?".</summary>
         public static bool IsInfiniiumRealtimeMeasureDataCommand(string interaction)
         {
-            return interaction != null && MeasData.IsMatch(interaction);
+            return interaction != null && sMeasData.IsMatch(interaction);
         }
 
         /// <summary>The measurement between ":MEAS…:" and ":DATA?", e.g. "VAVerage"; empty when not such a command.</summary>
         public static string GetMeasNameFromMeasureDataCommand(string interaction)
         {
-            var m = MeasData.Match(interaction ?? "");
+            var m = sMeasData.Match(interaction ?? "");
             return m.Success ? m.Groups["name"].Value : string.Empty;
         }
 
@@ -102,11 +102,9 @@ namespace Keysight.N5467X.GeneratedAppCore
         public InstrumentConditionInfo(bool conditionMet, double margin, string message)
         {
             ConditionMet = conditionMet;
-            Margin = margin;
             Message = message;
         }
         public bool ConditionMet { get; private set; }
-        public double Margin { get; private set; }
         public string Message { get; private set; }
     }
 

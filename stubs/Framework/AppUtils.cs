@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace Keysight.DigitalTestApps.Framework.AppUtils
 {
-    /// First word = Command, the rest = Parameters, split on white space; a '…' or "…" part keeps its spaces.
+    /// <summary>First word = Command, the rest = Parameters, split on white space; a '…' or "…" part keeps its spaces.</summary>
     public class ArslParser
     {
         public string Command { get; private set; }
@@ -48,13 +48,13 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
 
     public static class Utils
     {
-        /// Scientific notation with numSigFigs significant figures (at least 1), e.g. 12345, 3 gives "1.23E+4".
+        /// <summary>Scientific notation with numSigFigs significant figures (at least 1), e.g. 12345, 3 gives "1.23E+4".</summary>
         public static string FormatSci(double num, int numSigFigs)
         {
             return num.ToString((numSigFigs > 1 ? "0." + new string('0', numSigFigs - 1) : "0") + "E+0", CultureInfo.InvariantCulture);
         }
 
-        /// Rounds to roundToPlace decimal places (negative: to tens, hundreds, …), halves away from zero.
+        /// <summary>Rounds to roundToPlace decimal places (negative: to tens, hundreds, …), halves away from zero.</summary>
         public static double RoundToDouble(double value, int roundToPlace)
         {
             if (roundToPlace >= 0 && roundToPlace <= 15) return Math.Round(value, roundToPlace, MidpointRounding.AwayFromZero);
@@ -66,7 +66,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
 
 namespace Keysight.DigitalTestApps.Framework.AppUtils.Utilities
 {
-    /// AES-CBC with PKCS7 padding over UTF-8 text.
+    /// <summary>AES-CBC with PKCS7 padding over UTF-8 text.</summary>
     public class AesWrapper
     {
         readonly byte[] mKey, mIv;
@@ -91,7 +91,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils.Utilities
             }
         }
 
-        /// Deliberately not written: the project's rule forbids a working decoder of hidden strings.
+        /// <summary>Deliberately not written: the project's rule forbids a working decoder of hidden strings.</summary>
         public string Decrypt(byte[] cipher)
         {
             throw new NotSupportedException("Decrypt is not available in the framework stand-in (the project does not ship a decoder of hidden strings).");
@@ -100,7 +100,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils.Utilities
 
     public static class FileUtils
     {
-        /// The file's lines that are not empty or white space.
+        /// <summary>The file's lines that are not empty or white space.</summary>
         public static List<string> ReadFileIntoList(string fullPath)
         {
             return File.ReadAllLines(fullPath).Where(line => line.Trim().Length > 0).ToList();
@@ -109,17 +109,13 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils.Utilities
 
     public static class GuiUtils
     {
-        /// The host's main window, if it has one.
-        public static Form MainWindow { get; set; }
+        /// <summary>The host's main window; this host has none.</summary>
+        public static IWin32Window MainWin32Window { get { return null; } }
 
-        public static IWin32Window MainWin32Window { get { return MainWindow; } }
-
-        /// Runs the action on the main window's thread when that needs Invoke, else directly.
+        /// <summary>Runs the action; without a main window it is already on the GUI thread.</summary>
         public static void InGuiThread(Action action)
         {
-            var window = MainWindow;
-            if (window != null && !window.IsDisposed && window.InvokeRequired) window.Invoke(action);
-            else action();
+            action();
         }
     }
 

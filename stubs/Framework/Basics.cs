@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Keysight.DigitalTestApps.Framework.Basics
 {
-    /// The host finds the sink class marked [ATEApplication] and calls these events on it.
+    /// <summary>The host finds the sink class marked [ATEApplication] and calls these events on it.</summary>
     public abstract class AppEventSink
     {
         public virtual void OnNeedUserDefinedAppInfo() { }
@@ -78,7 +78,7 @@ namespace Keysight.DigitalTestApps.Framework.Remote
             return !string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(suffix) && text.EndsWith(suffix, StringComparison.Ordinal) ? text.Substring(0, text.Length - suffix.Length) : text;
         }
 
-        /// "OKCancel" gives OK, Cancel; an unknown name throws ArgumentException.
+        /// <summary>"OKCancel" gives OK, Cancel; an unknown name throws ArgumentException.</summary>
         public static List<string> ParseMessageBoxButtonNames(string messageBoxButtons)
         {
             MessageBoxButtons buttons;

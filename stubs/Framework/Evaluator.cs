@@ -7,7 +7,7 @@ using Keysight.DigitalTestApps.Framework.MathExpr;
 
 namespace Keysight.DigitalTestApps.Framework.TestSteps
 {
-    /// Numeric and text variables; expressions of numbers, variables, unary minus, + - * / and parentheses.
+    /// <summary>Numeric and text variables; expressions of numbers, variables, unary minus, + - * / and parentheses.</summary>
     public class Evaluator
     {
         public static Parser mParser = new Parser();
@@ -37,7 +37,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps
             lock (mTexts) { mNumbers.Remove(var); mTexts.Remove(var); }
         }
 
-        /// A text variable must hold a number; an unknown or non-numeric variable throws ArgumentException.
+        /// <summary>A text variable must hold a number; an unknown or non-numeric variable throws ArgumentException.</summary>
         public double GetVar(string var)
         {
             double value;
@@ -58,7 +58,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps
             }
         }
 
-        /// Replaces %CFG:name%, %STG:name% and %EV:name%; unknown names keep their clause.
+        /// <summary>Replaces %CFG:name%, %STG:name% and %EV:name%; unknown names keep their clause.</summary>
         public string SubstituteVars(string input)
         {
             if (string.IsNullOrEmpty(input)) return input;
@@ -70,7 +70,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps
             });
         }
 
-        /// Substitutes, parses with mParser and computes; a syntax error throws FormatException.
+        /// <summary>Substitutes, parses with mParser and computes; a syntax error throws FormatException.</summary>
         public double Evaluate(string str)
         {
             return Compute(mParser.Parse(SubstituteVars(str), true));

@@ -6,7 +6,7 @@ using Keysight.DigitalTestApps.Framework.Remote;
 
 namespace Keysight.DigitalTestApps.Framework.AppUtils.Forms
 {
-    /// Instructions, a text box and OK/Cancel; a Browse button when BrowseFileType is set.
+    /// <summary>Instructions, a text box and OK/Cancel; a Browse button when BrowseFileType is set.</summary>
     public class DataInputDlg : Form
     {
         readonly Label mInstructions = new Label { Location = new Point(10, 10), Size = new Size(360, 45) };
@@ -36,7 +36,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils.Forms
         public string Instructions { get { return mInstructions.Text; } set { mInstructions.Text = value; } }
         public string Data { get { return mData.Text; } set { mData.Text = value; } }
 
-        /// A file-dialog filter ("Name|*.ext") or a pattern ("*.ext"); setting it shows the Browse button.
+        /// <summary>A file-dialog filter ("Name|*.ext") or a pattern ("*.ext"); setting it shows the Browse button.</summary>
         internal string BrowseFileType
         {
             set
@@ -47,7 +47,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils.Forms
         }
     }
 
-    /// Shows Args: caption, message and the buttons of Args.Buttons, Args.DefaultButton as accept button.
+    /// <summary>Shows Args: caption, message and the buttons of Args.Buttons, Args.DefaultButton as accept button.</summary>
     public class UserMsgDlg : Form
     {
         readonly Label mMessage = new Label { Dock = DockStyle.Fill, Padding = new Padding(10) };

@@ -22,7 +22,7 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
             public static Version UdaAddInUserDefinedVersion { get; set; }
             public static string UdaAddInName { get; set; }
 
-            /// Minimum scope version per frame version, for the application and for the add-in.
+            /// <summary>Minimum scope version per frame version, for the application and for the add-in.</summary>
             public static IReadOnlyDictionary<int, Version> ScopeCompatibility { get { return sScopes; } }
             public static IReadOnlyDictionary<int, Version> ScopeCompatibilityAddIn { get { return sScopesAddIn; } }
 
@@ -34,10 +34,10 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
 
         public static class Automation
         {
-            /// Test ids of the last "SelectedTests id,…" command.
+            /// <summary>Test ids of the last "SelectedTests id,…" command.</summary>
             public static IReadOnlyList<int> SelectedTests { get; private set; } = new int[0];
 
-            /// Known commands: SelectedTests id,id,… (ids split on commas and spaces). Others throw ArgumentException.
+            /// <summary>Known commands: SelectedTests id,id,… (ids split on commas and spaces). Others throw ArgumentException.</summary>
             public static void ExecuteArsl(string arslCommand)
             {
                 var parser = new ArslParser();
@@ -80,7 +80,7 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
                 }
             }
 
-            /// One name=value line per config whose Tag equals tag.
+            /// <summary>One name=value line per config whose Tag equals tag.</summary>
             public static void WriteTaggedConfigsToFile(string tag, string fullPath)
             {
                 List<string> names;

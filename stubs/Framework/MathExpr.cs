@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Keysight.DigitalTestApps.Framework.MathExpr
 {
-    /// A parsed expression; ToString gives the source text the node was parsed from.
+    /// <summary>A parsed expression; ToString gives the source text the node was parsed from.</summary>
     public abstract class Node
     {
         readonly Node[] mChildren;
@@ -63,8 +63,8 @@ namespace Keysight.DigitalTestApps.Framework.MathExpr
         public FxType Fx { get; } = FxType.Unknown;
     }
 
-    /// sum := product (+|- product)*; product := unary (*|/ unary)*; unary := -unary | +unary | primary;
-    /// primary := number | name | name(list) | [list] | (sum). The grammar is the same with or without forUda.
+    /// <summary>sum := product (+|- product)*; product := unary (*|/ unary)*; unary := -unary | +unary | primary;
+    /// primary := number | name | name(list) | [list] | (sum). The grammar is the same with or without forUda.</summary>
     public class Parser
     {
         string mText;

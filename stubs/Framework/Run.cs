@@ -12,16 +12,16 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
 {
     public static partial class FW
     {
-        /// Named connections, each to its own simulated instrument; made on first use.
+        /// <summary>Named connections, each to its own simulated instrument; made on first use.</summary>
         public static class IO
         {
             static readonly Dictionary<string, Sicl> sConnections = new Dictionary<string, Sicl>(StringComparer.OrdinalIgnoreCase);
             internal static string sCurrent;
 
-            /// The connection chosen by Connection.ChangeConnection, else the one named by the profile's nickname.
+            /// <summary>The connection chosen by Connection.ChangeConnection, else the one named by the profile's nickname.</summary>
             public static Sicl Scope { get { return GetConnection(sCurrent ?? HostProfile.PrimaryInstrumentNickname); } }
 
-            /// A new name gets the address "SIM::<name>::INSTR" unless ConnectToInstrument gave it one.
+            /// <summary>A new name gets the address "SIM::&lt;name&gt;::INSTR" unless ConnectToInstrument gave it one.</summary>
             public static Sicl GetConnection(string name)
             {
                 lock (sConnections)
@@ -46,11 +46,11 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
 
         public static class Run
         {
-            /// What the run reported, in order; the host prints it.
+            /// <summary>What the run reported, in order; the host prints it.</summary>
             public static List<Result> Results { get; } = new List<Result>();
             public static bool UserStopped { get; set; }
 
-            /// Sleeps in slices of at most 50 ms, returning early once UserStopped is set.
+            /// <summary>Sleeps in slices of at most 50 ms, returning early once UserStopped is set.</summary>
             public static void Sleep(int milliseconds)
             {
                 var watch = Stopwatch.StartNew();
@@ -68,13 +68,12 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
                 lock (Results) Results.Add(result);
             }
 
-            /// One reported result: a value (with limits when checked), an image, or a table.
+            /// <summary>One reported result: a value (with limits when checked), an image, or a table.</summary>
             public class Result
             {
                 public string Descriptor, Value, Units, Limits, ImagePath;
-                /// Null when no limits were checked.
+                /// <summary>Null when no limits were checked.</summary>
                 public bool? Passed;
-                public double Margin;
                 public TableData Table;
 
                 public override string ToString()
@@ -90,7 +89,7 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
             }
         }
 
-        /// The hardware profile the host keeps; ExecuteDynamicService answers from it.
+        /// <summary>The hardware profile the host keeps; ExecuteDynamicService answers from it.</summary>
         public static class HostProfile
         {
             public static string PrimaryInstrumentNickname { get; set; } = "Infiniium";
@@ -100,19 +99,16 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
             public static string FileTransferCommand { get; set; } = ":DISK:FILE";
             public static string FileTransferQuery { get; set; } = ":DISK:FILE?";
             public static string FileTransferFolder { get; set; } = @"C:\Users\Public\Documents";
-            /// Minimum scope versions text per feature name.
+            /// <summary>Minimum scope versions text per feature name.</summary>
             public static Dictionary<string, string> MinimumScopeVersions { get; } = new Dictionary<string, string>();
             public static bool LocalHostIsScope { get; set; }
             public static bool LocalHostIsDcaScope { get; set; }
             public static bool LocalHostIsInfiniiumRealTimeScope { get; set; }
             public static bool SingleInstrumentAppRunningLocally { get; set; }
-            /// Recorded from LoadSupportLayer and SetHardwareProfile.
-            public static string SupportLayerDir { get; internal set; }
-            public static string HardwareProfile { get; internal set; }
-            /// Service names ExecuteDynamicService answers with NotImplementedException, as an older host would.
+            /// <summary>Service names ExecuteDynamicService answers with NotImplementedException, as an older host would.</summary>
             public static HashSet<string> Unanswered { get; } = new HashSet<string>();
 
-            /// True for localhost, 127.0.0.1 and this machine's name, also as the host part of "TCPIP0::host::inst0::INSTR".
+            /// <summary>True for localhost, 127.0.0.1 and this machine's name, also as the host part of "TCPIP0::host::inst0::INSTR".</summary>
             internal static bool IsSiclAddressLocal(string siclAddress)
             {
                 var parts = (siclAddress ?? string.Empty).Split(new[] { "::" }, StringSplitOptions.None);
@@ -121,7 +117,7 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
             }
         }
 
-        /// Host services the adapter looks up by name; an unknown name throws NotImplementedException.
+        /// <summary>Host services the adapter looks up by name; an unknown name throws NotImplementedException.</summary>
         public static object[] ExecuteDynamicService(string name, object[] args)
         {
             if (HostProfile.Unanswered.Contains(name)) throw new NotImplementedException(name);
@@ -142,8 +138,9 @@ namespace Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework
                 case "GetMinimumScopeVersionsInfoForFeature":
                     string versions;
                     return new object[] { HostProfile.MinimumScopeVersions.TryGetValue((string)args[0], out versions) ? versions : string.Empty };
-                case "LoadSupportLayer": HostProfile.SupportLayerDir = (string)args[0]; return new object[0];
-                case "SetHardwareProfile": HostProfile.HardwareProfile = (string)args[0]; return new object[0];
+                // This host has one profile and no support layers to load.
+                case "LoadSupportLayer":
+                case "SetHardwareProfile": return new object[0];
                 case "DetermineProfileCompatibility":
                     string identity = ((Sicl)args[0]).Query("*IDN?"), nickname = HostProfile.PrimaryInstrumentNickname;
                     bool compatible = identity.IndexOf(nickname, StringComparison.OrdinalIgnoreCase) >= 0;
@@ -166,7 +163,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Objects
 
 namespace Keysight.DigitalTestApps.Framework.Remote
 {
-    /// A header row and data rows of text columns.
+    /// <summary>A header row and data rows of text columns.</summary>
     public class TableData
     {
         readonly List<Row> mRows = new List<Row>();

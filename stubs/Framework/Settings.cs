@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Keysight.DigitalTestApps.Framework.TestSteps
 {
-    /// Host folders and a string store; unknown names read as null.
+    /// <summary>Host folders and a string store; unknown names read as null.</summary>
     public class Settings
     {
         static readonly Settings sInstance = new Settings();
@@ -20,7 +20,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps
         public string ApplicationDataAppDir { get; set; }
         public string ProgramFilesAppDir { get; set; }
 
-        /// Points the four folders at root/AppData, root/AppData/Uda, root/AppData/App and root/Program, creating them.
+        /// <summary>Points the four folders at root/AppData, root/AppData/Uda, root/AppData/App and root/Program, creating them.</summary>
         public void UseFolder(string root)
         {
             ApplicationDataDir = Directory.CreateDirectory(Path.Combine(root, "AppData")).FullName;
@@ -52,7 +52,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps
         }
     }
 
-    /// Config variables; an unknown name reads as null. Setting one also updates its registered combo.
+    /// <summary>Config variables; an unknown name reads as null. Setting one also updates its registered combo.</summary>
     public class Config
     {
         static readonly Config sInstance = new Config();
@@ -107,7 +107,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Test
         public AbortTestException(string message) : base(message) { }
     }
 
-    /// Config combos by variable name (FW.Configs.AddConfigs registers them); an unknown name gives null.
+    /// <summary>Config combos by variable name (FW.Configs.AddConfigs registers them); an unknown name gives null.</summary>
     public class UserConfigs
     {
         static readonly UserConfigs sInstance = new UserConfigs();

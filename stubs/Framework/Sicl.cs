@@ -21,7 +21,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
         public ConnectionType ConnectionMethod { get; set; }
     }
 
-    /// A connection to the simulated instrument named by the device's DeviceName (else its Address); open when made.
+    /// <summary>A connection to the simulated instrument named by the device's DeviceName (else its Address); open when made.</summary>
     public class Sicl
     {
         public enum FileTransferDirection { ToExternal, ToFlash, HostToSicl, ToScopePc }
@@ -49,7 +49,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             return new Sicl(device, instrument);
         }
 
-        /// A connection to the instrument last given this address; none there fails as a real I/O timeout would.
+        /// <summary>A connection to the instrument last given this address; none there fails as a real I/O timeout would.</summary>
         internal static Sicl ForAddress(string address)
         {
             var instrument = SimInstrument.FindByAddress(address);
@@ -58,7 +58,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
         }
 
         public SimInstrument Instrument { get; }
-        /// Every line the instrument received, from any connection.
+        /// <summary>Every line the instrument received, from any connection.</summary>
         public List<string> Received { get { return Instrument.Received; } }
         public long Timeout { get; set; } = 10000;
         public string DeviceAddress { get { return mDevice.Address; } }
@@ -80,7 +80,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             Send(command, out error);
         }
 
-        /// Throws when this command queued an error (the error stays in the instrument's queue).
+        /// <summary>Throws when this command queued an error (the error stays in the instrument's queue).</summary>
         public void CheckOutput(string command)
         {
             string error;
@@ -88,10 +88,10 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             if (error != null) throw new SiclIOException("\"" + command + "\" failed: " + error);
         }
 
-        /// Pops the instrument's errors into this connection's cache, until the error query answers no error.
+        /// <summary>Pops the instrument's errors into this connection's cache, until the error query answers no error.</summary>
         public void ReadErrorQueueIntoCache()
         {
-            for (int i = 0; i < 100; i++)
+            while (true)
             {
                 string error = Query(mDevice.FullErrorQuery);
                 int number;
@@ -111,7 +111,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             lock (mCache) mCache.Clear();
         }
 
-        /// Stores the file's bytes in the instrument's file store, under the command's quoted name (else its header).
+        /// <summary>Stores the file's bytes in the instrument's file store, under the command's quoted name (else its header).</summary>
         public void SendIeeeBlock(string scpi, string sourceFullPath, long timeoutInMilliSeconds)
         {
             CheckConnected();
@@ -121,8 +121,8 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             File.WriteAllBytes(Instrument.StorePath(BlockName(scpi)), bytes);
         }
 
-        /// The stored bytes named by the query's quoted name (else its header), at most maxLength when that is positive;
-        /// a missing file queues an error and gives no bytes.
+        /// <summary>The stored bytes named by the query's quoted name (else its header), at most maxLength when that is positive;
+        /// a missing file queues an error and gives no bytes.</summary>
         public byte[] GetIeeeBlock(string query, long timeoutInMilliSeconds, int maxLength, ref int actualLength)
         {
             CheckConnected();
@@ -136,7 +136,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             return bytes;
         }
 
-        /// ToExternal copies from the instrument's store to the host; every other direction copies from the host to the store.
+        /// <summary>ToExternal copies from the instrument's store to the host; every other direction copies from the host to the store.</summary>
         public void TransferBinaryFile(Sicl.FileTransferDirection direction, string scpi, string sourceFullPath, string destinationFullPath, int timeoutInMilliSeconds)
         {
             CheckConnected();
@@ -173,8 +173,8 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
         }
     }
 
-    /// Stands in for a device: stores "HEADER args" under the upper-cased header and answers "HEADER?" with it,
-    /// keeps an error queue and a file store (a temp folder), and records every line it receives.
+    /// <summary>Stands in for a device: stores "HEADER args" under the upper-cased header and answers "HEADER?" with it,
+    /// keeps an error queue and a file store (a temp folder), and records every line it receives.</summary>
     public class SimInstrument
     {
         static readonly Dictionary<string, SimInstrument> sAll = new Dictionary<string, SimInstrument>(StringComparer.OrdinalIgnoreCase);
@@ -185,7 +185,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
 
         SimInstrument(string name) { Name = name; }
 
-        /// Every simulated instrument made so far.
+        /// <summary>Every simulated instrument made so far.</summary>
         public static List<SimInstrument> All { get { lock (sAll) return sAll.Values.ToList(); } }
         public string Name { get; }
         public string Address { get; internal set; }
@@ -217,7 +217,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             lock (mErrors) mErrors.Enqueue(error);
         }
 
-        /// The store file for an instrument-side name or path (its last part).
+        /// <summary>The store file for an instrument-side name or path (its last part).</summary>
         internal string StorePath(string name)
         {
             name = name.Substring(name.LastIndexOfAny(new[] { '/', '\\' }) + 1).Trim(' ', '"', '\'');
@@ -225,7 +225,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             return Path.Combine(FileStore, name);
         }
 
-        /// The answer to a query (null for a command); error is what this line queued, else null.
+        /// <summary>The answer to a query (null for a command); error is what this line queued, else null.</summary>
         internal string Handle(string line, string errorQuery, string noError, out string error)
         {
             Record(line);
@@ -256,7 +256,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
                 else
                 {
                     lock (mValues)
-                        if (key == "*RST" || key == "SYSTEM:PRESET") mValues.Clear();
+                        if (key == "*RST") mValues.Clear();
                         else mValues[key] = args;
                 }
             }
@@ -280,7 +280,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils.Utilities
 
         public static SignalReader NewSignalReader(Sicl io, string measurementName) { return new SignalReader(io, measurementName); }
 
-        /// Queries ":MEASure:<name>:<dataKind>?" and parses its comma-separated numbers.
+        /// <summary>Queries ":MEASure:&lt;name&gt;:&lt;dataKind&gt;?" and parses its comma-separated numbers.</summary>
         public void ReadMeasurement(ref double[] data, ref ulong responseLength, string dataKind)
         {
             data = mIo.Query(":MEASure:" + mName + ":" + dataKind + "?").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0)

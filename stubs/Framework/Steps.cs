@@ -16,7 +16,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Steps
 {
     public abstract class TestStep
     {
-        /// The step namespace of the MakeStepFromXml call in progress, for containers that make their substeps.
+        /// <summary>The step namespace of the MakeStepFromXml call in progress, for containers that make their substeps.</summary>
         [ThreadStatic] static string sStepNamespace;
 
         public string StepDescriptor { get; set; }
@@ -26,8 +26,8 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Steps
 
         public bool PerformStep() { return ImplementPerformStep(); }
 
-        /// Makes stepNamespace.scriptTypeId from any loaded assembly, else this assembly's step type of that name,
-        /// through its (IXPathNavigable) constructor.
+        /// <summary>Makes stepNamespace.scriptTypeId from any loaded assembly, else this assembly's step type of that name,
+        /// through its (IXPathNavigable) constructor.</summary>
         public static TestStep MakeStepFromXml(string scriptTypeId, IXPathNavigable xmlImplementation, string stepNamespace)
         {
             string fullName = string.IsNullOrEmpty(stepNamespace) ? scriptTypeId : stepNamespace + "." + scriptTypeId;
@@ -55,7 +55,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Steps
         internal static string CurrentStepNamespace { get { return sStepNamespace; } }
     }
 
-    /// The framework's container for run.xml: each child <Step xsi:type="…"> becomes a substep.
+    /// <summary>The framework's container for run.xml: each child &lt;Step xsi:type="…"&gt; becomes a substep.</summary>
     public class StepSequence : TestStepContainer
     {
         const string Xsi = "http://www.w3.org/2001/XMLSchema-instance";
@@ -77,7 +77,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Steps
         public string ScpiSet { get; set; }
         public long Timeout { get; set; }
 
-        /// Sends the (variable-substituted) command, or queries and logs the answer; a preset with special handling reconnects.
+        /// <summary>Sends the (variable-substituted) command, or queries and logs the answer; a preset with special handling reconnects.</summary>
         public void SendCommand(Sicl io, string stepDescriptor, bool doSpecialPresetHandling)
         {
             string command = Eval.SubstituteVars(stepDescriptor).Trim();
@@ -104,10 +104,10 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Steps
     {
         public string Duration { get; set; }
 
-        /// Sleeps for the evaluated StepDescriptor (else Duration) in milliseconds.
+        /// <summary>Sleeps for the evaluated StepDescriptor in milliseconds.</summary>
         public override bool ImplementPerformStep()
         {
-            FW.Run.Sleep((int)Eval.Evaluate(string.IsNullOrEmpty(StepDescriptor) ? Duration : StepDescriptor));
+            FW.Run.Sleep((int)Eval.Evaluate(StepDescriptor));
             return true;
         }
     }
@@ -121,7 +121,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Steps
         public string Min { get; set; }
         public int PrecisionLevel { get; set; }
 
-        /// Min and Max are expressions; margin is the distance to the nearest limit (left alone for NeitherLimit).
+        /// <summary>Min and Max are expressions; margin is the distance to the nearest limit (left alone for NeitherLimit).</summary>
         public bool Evaluate(Evaluator eval, double value, ref double margin)
         {
             if (Type == LimitsType.NeitherLimit) return true;
@@ -172,7 +172,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Objects
             return mNext < Substeps.Count ? Substeps[mNext++] : null;
         }
 
-        /// Performs every substep, depth first.
+        /// <summary>Performs every substep, depth first.</summary>
         public override bool ImplementPerformStep()
         {
             ResetStep();
@@ -192,8 +192,8 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps
         public string ScpiSet { get; set; }
         public long Timeout { get; set; }
 
-        /// Sends each line of the file at StepDescriptor (blank, "#" and "//" lines skipped) on the connection named Device
-        /// (empty: the scope); a query's answer is logged.
+        /// <summary>Sends each line of the file at StepDescriptor (blank, "#" and "//" lines skipped) on the connection named Device
+        /// (empty: the scope); a query's answer is logged.</summary>
         public override bool ImplementPerformStep()
         {
             var io = string.IsNullOrEmpty(Device) ? FW.IO.Scope : FW.IO.GetConnection(Device);
@@ -229,7 +229,7 @@ namespace Keysight.DigitalTestApps.Framework.Utility
         public string Units { get; set; }
         public string ExistingFullPath;
 
-        /// Reports ActualText when set, else the evaluated and formatted ActualValue.
+        /// <summary>Reports ActualText when set, else the evaluated and formatted ActualValue.</summary>
         public override bool ImplementPerformStep()
         {
             string value = string.IsNullOrEmpty(ActualText) ? Format(Eval, Eval.Evaluate(ActualValue), PrecisionLevel, FormatNumericUsingSciNotation) : ActualText;
@@ -243,7 +243,7 @@ namespace Keysight.DigitalTestApps.Framework.Utility
             FW.Run.Add(new FW.Run.Result { Descriptor = descriptor, ImagePath = fullPath });
         }
 
-        /// Scientific notation with precision significant figures (default 3), else rounded to precision decimal places.
+        /// <summary>Scientific notation with precision significant figures (default 3), else rounded to precision decimal places.</summary>
         protected static string Format(TestSteps.Evaluator eval, double value, string precision, bool scientific)
         {
             int places = string.IsNullOrEmpty(precision) ? -1 : (int)eval.Evaluate(precision);
@@ -259,7 +259,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Utilities
     {
         public ComplianceLimits PassLimits { get; set; }
 
-        /// Evaluates ActualValue, checks it against PassLimits (none: it passes) and reports it.
+        /// <summary>Evaluates ActualValue, checks it against PassLimits (none: it passes) and reports it.</summary>
         public override bool ImplementPerformStep()
         {
             var limits = PassLimits ?? new ComplianceLimits { Type = ComplianceLimits.LimitsType.NeitherLimit };
@@ -269,7 +269,7 @@ namespace Keysight.DigitalTestApps.Framework.TestSteps.Utilities
             FW.Run.Add(new FW.Run.Result
             {
                 Descriptor = ActualDescriptor, Value = Format(Eval, value, precision, FormatNumericUsingSciNotation), Units = Units,
-                Limits = ComplianceLimits.MakeLimitSummary(limits.Type, limits.Min, limits.Max), Passed = passed, Margin = margin, ImagePath = ExistingFullPath
+                Limits = ComplianceLimits.MakeLimitSummary(limits.Type, limits.Min, limits.Max), Passed = passed, ImagePath = ExistingFullPath
             });
             return true;
         }

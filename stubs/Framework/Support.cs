@@ -12,12 +12,12 @@ namespace Keysight.DigitalTestApps.Support.Scope
         string GetVersionInfoOfScope(string siclAddress);
     }
 
-    /// What each scope model tells the user-defined application.
+    /// <summary>What each scope model tells the user-defined application.</summary>
     internal class ScopeModelUda : IScopeModelUda
     {
         public bool IsSingleInstrumentAppRunningLocally { get { return FW.HostProfile.SingleInstrumentAppRunningLocally; } }
 
-        /// The "*IDN?" answer of the instrument at that address.
+        /// <summary>The "*IDN?" answer of the instrument at that address.</summary>
         public string GetVersionInfoOfScope(string siclAddress) { return Sicl.ForAddress(siclAddress).Query("*IDN?"); }
     }
 }
@@ -33,7 +33,7 @@ namespace Keysight.DigitalTestApps.Support.Dca
 
     public class InfiniiSim
     {
-        /// The diff-mode commands handed to the host, in order.
+        /// <summary>The diff-mode commands handed to the host, in order.</summary>
         public List<string> DiffModeCommands { get; } = new List<string>();
 
         public void HandleFlexDcaDiffModeCommand(string interaction)

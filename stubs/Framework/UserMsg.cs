@@ -21,8 +21,8 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
         public string BrowseFileType { get; set; }
     }
 
-    /// Shows messages with WinForms dialogs unless a Remote switch suppresses them, and logs every message
-    /// to LogPath. Debug, Log and Event messages are only logged.
+    /// <summary>Shows messages with WinForms dialogs unless a Remote switch suppresses them, and logs every message
+    /// to LogPath. Debug, Log and Event messages are only logged.</summary>
     public static class UserMsg
     {
         static readonly object sLock = new object();
@@ -31,7 +31,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
         public static bool RemoteSuppressAllMessages { get; set; }
         public static bool RemoteSuppressSimpleMessages { get; set; }
 
-        /// The host log: host.log in the Settings ApplicationDataDir.
+        /// <summary>The host log: host.log in the Settings ApplicationDataDir.</summary>
         public static string LogPath { get { return Path.Combine(Settings.GetInstance().ApplicationDataDir, "host.log"); } }
 
         static bool Suppressed { get { return RemoteSuppressAllMessages || RemoteSuppressSimpleMessages; } }
@@ -65,7 +65,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             return result;
         }
 
-        /// Suppressed: the args' SuppressionResponse unless None, else the default button's result.
+        /// <summary>Suppressed: the args' SuppressionResponse unless None, else the default button's result.</summary>
         public static DialogResult Ask(Form parent, MessageEventArgs args)
         {
             var result = args.SuppressionResponse != DialogResult.None ? args.SuppressionResponse : DefaultResult(args.Buttons, args.DefaultButton);
@@ -75,7 +75,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             return result;
         }
 
-        /// Suppressed: InitialData. Cancelling the dialog throws UserCancelledTestException.
+        /// <summary>Suppressed: InitialData. Cancelling the dialog throws UserCancelledTestException.</summary>
         public static string AskForData(Form parent, AskForDataArgs args)
         {
             var data = args.InitialData;
@@ -108,7 +108,7 @@ namespace Keysight.DigitalTestApps.Framework.AppUtils
             }
         }
 
-        /// Later log lines start with "UDA: ".
+        /// <summary>Later log lines start with "UDA: ".</summary>
         public static void SetUdaFlag() { sUda = true; }
 
         public static void WriteToLog(string message)

@@ -116,7 +116,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Assert.Equal("old", Api.Singletons.Settings.GetSetting("t3.keep"));
             var missing = Step<UdaListSelectionStep>("<GetItemsFromFile>True</GetItemsFromFile><SourceFullPath>" + PathOf("none.txt") + "</SourceFullPath>");
             Assert.Contains("does not exist", Assert.Throws<ArgumentException>(() => missing.PerformStep()).Message);
-            Assert.Empty(Application.OpenForms.Cast<Form>().Where(f => f.Visible));
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Visible);
         }
     }
 }

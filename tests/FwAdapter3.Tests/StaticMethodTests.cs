@@ -42,8 +42,14 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void LimitSummaryNamesEachLimitsType()
+        public void TextAndNumberHelpersReachFramework()
         {
+            Assert.Equal("def", Fw.TrimStart("abcdef", "abc"));
+            Assert.Equal("abc", Fw.TrimEnd("abcdef", "def"));
+            Assert.Equal(new[] { "Yes", "No" }, Fw.ParseMessageBoxButtonNames("YesNo"));
+            Assert.Equal("1.23E+4", Fw.FormatSci(12345, 3));
+            Assert.Equal(1.24, Fw.RoundToDouble(1.235, 2));
+            Assert.Equal(new[] { "a", "b" }, Fw.ReadFileIntoList(PathOf("list.txt", "a\nb\n")));
             var expected = new Dictionary<LimitsType, string>
             {
                 { LimitsType.HighLimit, "Value <= 2" }, { LimitsType.NeitherLimit, "No limits" }, { LimitsType.LowLimit, "Value >= 1" },
