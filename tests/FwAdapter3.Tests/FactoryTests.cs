@@ -1,15 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.AppUtils.Forms;
 using Keysight.DigitalTestApps.Framework.TestSteps;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.FrameworkApi.Framework;
 using Keysight.N5467X.FwAdapter3.Classes;
-using Keysight.N5467X.GeneratedAppCore;
 using Xunit;
 using FwLimits = Keysight.DigitalTestApps.Framework.TestSteps.Steps.ComplianceLimits;
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.DigitalTestApps.Framework.AppUtils.Utilities;
 using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework;
 using Keysight.DigitalTestApps.Framework.TestSteps;
 using Keysight.N5467X.FrameworkApi.Framework;

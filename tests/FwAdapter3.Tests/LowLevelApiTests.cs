@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework;
 using Keysight.DigitalTestApps.Framework.TestSteps;
 using Keysight.N5467X.FrameworkApi.Framework;

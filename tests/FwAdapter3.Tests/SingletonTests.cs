@@ -1,13 +1,10 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework;
 using Keysight.DigitalTestApps.Framework.TestSteps;
-using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.FrameworkApi.Framework;
-using Keysight.N5467X.FwAdapter3.Steps;
 using Xunit;
 
 namespace Keysight.N5467X.FwAdapter3.Tests
