@@ -175,9 +175,9 @@ namespace Keysight.N5467X.FwAdapter3
         [EnvironmentPermission(SecurityAction.LinkDemand, Unrestricted = true)]
         public override void OnAppExit()
         {
-            // Exit steps are only loaded in add-in builds; the model is told of exit after they
-            // finish.
-            if (mOnAppExitSteps != null) mExecuteStepContainerRecursive(this.mOnAppExitSteps as TestStepContainer);
+            // Exit steps are only loaded in add-in builds, and one that is not a container is
+            // ignored; the model is told of exit after they finish.
+            if (mOnAppExitSteps is TestStepContainer) mExecuteStepContainerRecursive(this.mOnAppExitSteps as TestStepContainer);
             sModel.OnAppExit();
         }
 
@@ -218,10 +218,8 @@ namespace Keysight.N5467X.FwAdapter3
                         }
 
                         var nodes2 = elementRunEvents.GetElementsByTagName("OnUserDefinedTestGroupEnded");
-                        // Indexing an empty list returns null, so a missing end element passes
-                        // null into mGetRunEventStep and throws, which the catch reports as
-                        // malformed.
-                        var step2 = mGetRunEventStep(nodes2[0]);
+                        // A missing end element leaves the end step null.
+                        var step2 = nodes2.Count == 0 ? null : mGetRunEventStep(nodes2[0]);
                         this.mOnUserDefinedGroupStepsEnded = step2;
                         break;
 

@@ -106,6 +106,7 @@ namespace Keysight.N5467X.FwAdapter3
                     Caption = argsAdapter.Caption, 
                     InitialData = argsAdapter.InitialData, 
                     Message = argsAdapter.Message,
+                    Wrap = argsAdapter.Wrap,
                 };
             // ID and browse options exist only through the property manager, not as properties of
             // the framework object.

@@ -126,7 +126,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
             }
             else
             {
-                this.SelectedItem = this.lstItemNames.SelectedItem.ToString();
+                this.SelectedItem = this.lstItemNames.SelectedItem?.ToString();
             }
 
 

@@ -38,11 +38,12 @@ namespace Keysight.N5467X.FwAdapter3.Forms
 
         /// <summary>
         /// Finds the shown text by choice name, and the first match's Value becomes the result.
-        /// With no match, SelectedChoiceValue keeps its earlier value. Under ValueOnly, an empty
-        /// result takes the typed text itself.
+        /// With no match, SelectedChoiceValue keeps its earlier value. Under ValueOnly the result
+        /// starts empty, and an empty result takes the typed text itself.
         /// </summary>
         private void OnOK()
         {
+            if (this.CanEdit == EditType.ValueOnly) this.SelectedChoiceValue = string.Empty;
             foreach (Choice choice in this.Choices)
             {
                 if (choice.Name == this.cmbUserData.Text)

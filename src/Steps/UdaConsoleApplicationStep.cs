@@ -169,6 +169,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			this.mApplicationFullPath = Path.GetFullPath(applicationFullPath);
 			this.mEchoConsoleProcess = echoConsoleProcess;
 			this.mMostRecentResponse = string.Empty;
+			this.mSuccessResponse = this.mFailureResponse = string.Empty;
 
 			this.mResponseContainedFailureText = false;
 			this.mResponseContainedSuccessText = false;
@@ -266,8 +267,6 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 					}
 				}
 
-				// The success and failure responses are not reset at the start of Execute, so a
-				// value from an earlier call on this instance can be returned here.
 				if(!string.IsNullOrEmpty(this.mSuccessResponse))
 				{
 					return this.mSuccessResponse;
@@ -393,33 +392,34 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		private void mOnDataReceivedFromConsoleApp(Object o, DataReceivedEventArgs e)
 		{
-			// Called on a thread-pool thread. A null Data value marks the end of the stream.
+			// Called on a thread-pool thread. A null Data value marks the end of the stream. The
+			// other stream's handler may overwrite the field at any time, so e.Data is read below.
 			mMostRecentResponse = e.Data;
 
-			if(string.IsNullOrEmpty(this.mMostRecentResponse))
+			if(string.IsNullOrEmpty(e.Data))
 			{
-				this.mWriteEcho(">\t" + this.mMostRecentResponse);
+				this.mWriteEcho(">\t" + e.Data);
 				return;
 			}
 
-			string mostRecentResponseLowerCase = this.mMostRecentResponse.ToLower();
+			string mostRecentResponseLowerCase = e.Data.ToLower();
 			// Matching is a case-insensitive substring test, and failure text is checked first: a
 			// line containing both texts counts as a failure.
 			if(!String.IsNullOrEmpty(this.FailureText) && mostRecentResponseLowerCase.Contains(this.FailureText.ToLower()))
 			{
-				this.mFailureResponse = this.mMostRecentResponse;
+				this.mFailureResponse = e.Data;
 				this.mResponseContainedFailureText = true;
-	 			this.mWriteEcho(">\t" + this.mMostRecentResponse);
+	 			this.mWriteEcho(">\t" + e.Data);
 				return;
 			}
 
 			if(!string.IsNullOrEmpty(this.SuccessText) && mostRecentResponseLowerCase.Contains(this.SuccessText.ToLower()))
 			{
-				this.mSuccessResponse = this.mMostRecentResponse;
+				this.mSuccessResponse = e.Data;
 				this.mResponseContainedSuccessText = true;
 			}
 			
-			this.mWriteEcho(">\t" + this.mMostRecentResponse);
+			this.mWriteEcho(">\t" + e.Data);
 		}
 
 		private void mWriteEcho(string message)
@@ -466,7 +466,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 				// The failure and success checks run before the timeout check, so a match that
 				// arrives just as time runs out still counts.
-				if((this.mTimeoutInMilliseconds > 0) && (elapsed.TotalMilliseconds > this.mTimeoutInMilliseconds))
+				if(((this.mTimeoutInMilliseconds <= 0) && !this.mNeedVerifySuccess()) || ((this.mTimeoutInMilliseconds > 0) && (elapsed.TotalMilliseconds > this.mTimeoutInMilliseconds)))
 				{
 					if(this.mNeedVerifySuccess())
 					{
@@ -483,7 +483,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 					}
 
 					// With only failure text set, reaching the timeout without a failure counts as
-					// a pass.
+					// a pass; with no timeout as well, there is nothing to wait for.
 					return; // no success criteria: no need to timeout
 				}
 

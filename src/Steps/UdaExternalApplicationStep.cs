@@ -274,7 +274,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 				{
 					if(!File.Exists(this.OutputFullPath))
 					{
-						this.mSleep();
+						this.mSleep(parent);
 
 						if(Api.Singletons.RunManager.UserStopped)
 						{
@@ -296,7 +296,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 						}
 						catch(IOException)
 						{
-							this.mSleep();
+							this.mSleep(parent);
 
 							if(Api.Singletons.RunManager.UserStopped)
 							{
@@ -331,10 +331,12 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			return(this.mTimeInMilliSecondsRemaining <= 0);
 		}
 
-		private void mSleep()
+		private void mSleep(Form parent)
 		{
 			// Sleeping 1 second per iteration will avoid a spin-wait, but can allow something to sneak in and interfere with the External App file system handshake.
 			Thread.Sleep(1000);
+			// On the debug dialog's thread its messages are handled, so it stays live and can stop the run.
+			if (parent != null) Application.DoEvents();
 			if(this.mUseTimeout)
 			{
 				// Time is counted per sleep, not by the clock, so file checks and other work add

@@ -322,10 +322,11 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                     break;
 
                 case Basics.InteractionType.TextExpression:
-                    // This changes the stored mInteraction itself, so each run quotes the text
-                    // that was already quoted in earlier runs.
+                    // The quoting changes the stored mInteraction, so it is put back after use.
+                    string interaction = this.mInteraction;
                     this.mWrapInteractionVariableClausesInDoubleQuotes();
                     scalarResult = this.StringModel.Execute( this.Interaction, Singletons.Evaluator);
+                    this.mInteraction = interaction;
                     scalarResult = this.StringModel.RemoveOperators( scalarResult);
 
                     if( this.mParseValues())

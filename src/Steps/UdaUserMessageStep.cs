@@ -364,6 +364,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                         // This dialog is created without an owner even though its StartPosition is
                         // CenterParent.
                         DialogResult configSelectionResult = configComboDialog.ShowDialog();
+                        configComboDialog.Dispose();
                         if (configSelectionResult == DialogResult.Cancel)
                         {
                             // Cancelling the config choice ends the test, except when called

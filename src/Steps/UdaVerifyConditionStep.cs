@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Reflection;
 using System.Security.Permissions;
 using System.Windows.Forms;
@@ -223,15 +224,15 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 				if (string.IsNullOrEmpty(ParseCharacters))
 				{
 					// With no parse characters, the whole reply must be a single number, or
-					// double.Parse throws.
-					doubleToCompare = double.Parse(instrResponse);
+					// double.Parse throws. Instrument numbers use a dot, whatever the culture.
+					doubleToCompare = double.Parse(instrResponse, CultureInfo.InvariantCulture);
 				}
 				else
 				{
 					// The index from the user is 1-based. For example, "3" selects the third
 					// parsed field, index 2. An empty or non-numeric value throws.
 					int indexToUseZeroBased = int.Parse(IndexToUseOneBased) - 1;
-					doubleToCompare = double.Parse(Utils.GetParsedValue(instrResponse, ParseCharacters, indexToUseZeroBased, Query));
+					doubleToCompare = double.Parse(Utils.GetParsedValue(instrResponse, ParseCharacters, indexToUseZeroBased, Query), CultureInfo.InvariantCulture);
 				}
 
 				// check instrument condition

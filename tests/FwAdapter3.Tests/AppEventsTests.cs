@@ -72,6 +72,12 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             ev.OnAppExit();
             Assert.Equal(new[] { "EXIT 1" }, Received("AeAddIn").Where(l => !l.Contains("?")));
             Assert.Equal("OnAppExit()", MainModel.Events.Last());
+            RunXml(Settings.GetInstance().ProgramFilesAppDir, "<OnAppExit><Step xsi:type='UdaCommandStep'><Command>X</Command></Step></OnAppExit>");
+            ev = new AppEvents();
+            ev.OnAppStarted();
+            int count = MainModel.Events.Count;
+            ev.OnAppExit();
+            Assert.Equal("OnAppExit()", MainModel.Events.Skip(count).Single());
         }
 
         [Fact]
@@ -81,8 +87,10 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             RunXml(dir, null);
             Assert.Throws<FormatException>(() => new AppEvents().OnAppStarted());
             Assert.Contains("[Information] A run option is malformed. Details:\nrun.xml missing element: RunEvents", Log);
+            RunXml(dir, "<OnTestGroupStarting Name='User Defined'><Step xsi:type='NoSuchStep'/></OnTestGroupStarting>");
+            Assert.Throws<ArgumentException>(() => new AppEvents().OnAppStarted());
             RunXml(dir, "<OnTestGroupStarting Name='User Defined'>" + Seq("AeBad", "UD 1") + "</OnTestGroupStarting>");
-            Assert.ThrowsAny<Exception>(() => new AppEvents().OnAppStarted());
+            new AppEvents().OnAppStarted();
             Assert.Equal(2, Log.Split(new[] { "[Information] A run option is malformed" }, StringSplitOptions.None).Length - 1);
         }
 

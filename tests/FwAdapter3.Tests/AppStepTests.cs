@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework;
@@ -55,7 +56,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void ConsoleAppFailureTimeoutAndNotRunningAreErrors()
+        public async Task ConsoleAppFailureTimeoutAndNotRunningAreErrors()
         {
             string path = Launch();
             var failed = Assert.Throws<ArgumentException>(() => Send(path, "ok Error 7",
@@ -67,6 +68,8 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Assert.Equal("fine", Send(path, "fine", "<FailureText>error</FailureText><TimeoutInMilliseconds>300</TimeoutInMilliseconds>"));
             var idle = Assert.Throws<ArgumentException>(() => Send(path + "x", "hi", ""));
             Assert.Contains("Application is not running", idle.Message);
+            var open = Task.Run(() => Send(path, "still", "<FailureText>error</FailureText>"));
+            Assert.Same(open, await Task.WhenAny(open, Task.Delay(5000)));
         }
 
         [Fact]
@@ -108,9 +111,15 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             var late = Assert.Throws<ConstraintException>(() => step("idle.sh", "1000").PerformStep());
             Assert.Equal("Timed out (exceeded 1000 ms)", late.Message);
             Assert.False(File.Exists(output));
-            FW.Run.UserStopped = true;
-            try { step("idle.sh", "10000").PerformStep(); }
-            finally { FW.Run.UserStopped = false; }
+            using (var dialog = new Form())
+            using (var stop = new Timer { Interval = 100 })
+            {
+                stop.Tick += (s, e) => FW.Run.UserStopped = true;
+                stop.Start();
+                Assert.NotEqual(IntPtr.Zero, dialog.Handle);
+                try { step("idle.sh", "3000").Execute(dialog); }
+                finally { FW.Run.UserStopped = false; }
+            }
             Assert.Contains("external application will not be notified", Log);
         }
     }

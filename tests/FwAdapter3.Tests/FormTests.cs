@@ -49,6 +49,9 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Answer((f, c) => { style = c.DropDownStyle; c.Text = "free 1"; Find<Button>(f, "btnOK").PerformClick(); }, () => Prompt(name).PerformStep());
             Assert.Equal(ComboBoxStyle.DropDown, style);
             Assert.Equal("free 1", Config.GetInstance().GetVariable(name));
+            var dialog = new UserConfigComboDialog { Choices = new[] { new Choice { Name = "A", Value = "a" }, new Choice { Name = "B", Value = "b" } }.ToList(), CanEdit = Keysight.DigitalTestApps.Framework.TestSteps.EditType.ValueOnly, SelectedChoiceValue = "b" };
+            Answer((f, c) => { c.Text = "free 2"; Find<Button>(f, "btnOK").PerformClick(); }, () => dialog.ShowDialog());
+            Assert.Equal("free 2", dialog.SelectedChoiceValue);
         }
 
         [Fact]
@@ -102,7 +105,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         }
 
         [Fact]
-        public void ListSelectionCancelAndMissingFile()
+        public void ListSelectionCancelNoPickAndMissingFile()
         {
             UserMsg.RemoteSuppressAllMessages = false;
             Api.Singletons.Settings.SetSetting("t3.keep", "old");
@@ -113,6 +116,8 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Assert.Equal("", got);
             Assert.Equal("Cancel", Api.Singletons.Settings.GetSetting("t3.cbtn"));
             Assert.Equal("old", Api.Singletons.Settings.GetSetting("t3.keep"));
+            WhenShown<Form>(f => Pick(f), () => got = step.Execute(null));
+            Assert.Equal("\n", got);
             var missing = Step<UdaListSelectionStep>("<GetItemsFromFile>True</GetItemsFromFile><SourceFullPath>" + PathOf("none.txt") + "</SourceFullPath>");
             Assert.Contains("does not exist", Assert.Throws<ArgumentException>(() => missing.PerformStep()).Message);
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Visible);

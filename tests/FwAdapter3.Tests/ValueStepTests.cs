@@ -11,10 +11,12 @@ namespace Keysight.N5467X.FwAdapter3.Tests
 {
     public class ValueStepTests : HostTest
     {
-        static void Set(string type, string interaction, string variableType, string name, string extra = "")
+        static UdaSetVariableStep Set(string type, string interaction, string variableType, string name, string extra = "")
         {
-            Step<UdaSetVariableStep>("<InteractionType>" + type + "</InteractionType><Interaction>" + interaction + "</Interaction><VariableType>" +
-                variableType + "</VariableType><VariableName>" + name + "</VariableName>" + extra).PerformStep();
+            var step = Step<UdaSetVariableStep>("<InteractionType>" + type + "</InteractionType><Interaction>" + interaction + "</Interaction><VariableType>" +
+                variableType + "</VariableType><VariableName>" + name + "</VariableName>" + extra);
+            step.PerformStep();
+            return step;
         }
 
         static string Write(string type, string interaction, string mode, string path, string extra = "")
@@ -45,7 +47,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Set("MathExpression", "%EV:t5x% * 2", "Setting", "t5math");
             Set("Literal", " True ", "Boolean", "t5bool");
             Set("ReadVariable", "%STG:t5s%", "Integer", "t5int");
-            Set("TextExpression", "\"ab\" + %CFG:t5c%", "Text", "t5text");
+            Assert.Equal("\"ab\" + X", Set("TextExpression", "\"ab\" + %CFG:t5c%", "Text", "t5text").Interaction);
             Set("Literal", "", "Text", "t5empty");
             Assert.Equal("b", Config.GetInstance().GetVariable("t5file"));
             Assert.Equal(8, Evaluator.Instance.GetVar("t5math"));
