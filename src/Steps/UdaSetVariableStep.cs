@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.Security.Permissions;
 using Keysight.N5467X.FrameworkApi;
@@ -84,7 +85,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                 {
                     // The value is parsed only to check it; NaN is rejected too. Both fail with an
                     // error that names the variable without its reserved prefix.
-                    double doubleValue = double.Parse( textValue);
+                    double doubleValue = double.Parse( textValue, CultureInfo.InvariantCulture);
                     if( double.IsNaN( doubleValue))
                     {
                         throw new FormatException();
@@ -97,9 +98,9 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                         textValue + "'";
                     throw new FormatException( msg, ex);
                 }
-                // This parses again with the current culture, the same as the check above, so the
-                // two agree.
-                Singletons.Evaluator.SetVar( this.VariableName, Convert.ToDouble( textValue));
+                // This parses again with the invariant culture, the same as the check above, so the
+                // two agree; instrument replies and math results use a dot.
+                Singletons.Evaluator.SetVar( this.VariableName, Convert.ToDouble( textValue, CultureInfo.InvariantCulture));
             }
 
             return string.Empty;

@@ -310,10 +310,10 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                 case Basics.InteractionType.MathExpression:
                     string mathResult = this.MathModel.Execute( this.Interaction, Singletons.Evaluator);
                     // The library result must evaluate to a number. It is then written in the
-                    // current culture, so the decimal separator depends on the locale.
+                    // invariant culture, so the decimal separator is a dot, as instruments give it.
                     double num = Singletons.Evaluator.Evaluate( mathResult);
 
-                    scalarResult = num.ToString();
+                    scalarResult = num.ToString( CultureInfo.InvariantCulture);
                     break;
 
                 case Basics.InteractionType.ReadVariable:

@@ -1,8 +1,6 @@
 using System.Diagnostics;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Windows.Forms;
 using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.AppUtils.Utilities;
@@ -96,11 +94,8 @@ namespace Keysight.N5467X.FwAdapter3.Tests
             Io.Output(":MEASure:VALue 9.91E37");
             var nan = Assert.Throws<AbortRunException>(() => Verify(Value, "NeitherLimit", "Stop").PerformStep());
             Assert.EndsWith("\n\nInvalid value received from instrument", nan.Message);
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             Io.Output(":MEASure:VALue 9.5");
-            try { Verify(Value, "Inband", "Stop").PerformStep(); }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            InCulture("de-DE", () => Verify(Value, "Inband", "Stop").PerformStep());
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -62,6 +63,16 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         protected static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>Runs run under the named culture, as on a machine with those regional settings.</summary>
+        protected static void InCulture(string name, Action run)
+        {
+            var thread = System.Threading.Thread.CurrentThread;
+            var culture = thread.CurrentCulture;
+            thread.CurrentCulture = new CultureInfo(name);
+            try { run(); }
+            finally { thread.CurrentCulture = culture; }
         }
 
         /// <summary>Runs answer on the first visible form of type T that opens while run runs.</summary>

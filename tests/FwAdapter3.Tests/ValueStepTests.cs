@@ -31,8 +31,8 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         {
             var io = FW.IO.GetConnection("T5Value");
             io.Output(":TIMebase:SCALe 1, +2.5E-3 ,3");
-            Set("ScopeResource", ":TIMebase:SCALe?", "String", "t5scale", "<Target>T5Value</Target><ParseCharacters>,</ParseCharacters>" +
-                "<IndexToUseOneBased>2</IndexToUseOneBased><TimeoutInMilliseconds>2500</TimeoutInMilliseconds>");
+            InCulture("de-DE", () => Set("ScopeResource", ":TIMebase:SCALe?", "String", "t5scale", "<Target>T5Value</Target><ParseCharacters>,</ParseCharacters>" +
+                "<IndexToUseOneBased>2</IndexToUseOneBased><TimeoutInMilliseconds>2500</TimeoutInMilliseconds>"));
             Assert.Equal(2.5E-3, Evaluator.Instance.GetVar("t5scale"));
             Assert.Equal(10000, io.Timeout);
         }
