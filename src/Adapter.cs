@@ -40,15 +40,13 @@ namespace Keysight.N5467X.FwAdapter3
             {
                 // Steps loaded from the run file are resolved in this namespace, so step classes
                 // must stay alongside UdaAbortStep.
-                var result = typeof(Steps.UdaAbortStep).Namespace;
-                return result;
+                return typeof(Steps.UdaAbortStep).Namespace;
             }
         }
 
         internal static object[] ExecuteDynamicFwCall(string propertyOrMethodName)
         {
-            var result = ExecuteDynamicFwCall(propertyOrMethodName, new object[0]);
-            return result;
+            return ExecuteDynamicFwCall(propertyOrMethodName, new object[0]);
         }
 
         internal static object[] ExecuteDynamicFwCall(string propertyOrMethodName, params object[] args)

@@ -245,8 +245,7 @@ namespace Keysight.N5467X.FwAdapter3
             var elementRef = elementRunEvents.GetElementsByTagName(runEventElementName).Item(0) as XmlElement;
             if (elementRef != null)
             {
-                var step = mGetRunEventStep(elementRef);
-                return step;
+                return mGetRunEventStep(elementRef);
             }
             return null;
         }
@@ -266,8 +265,7 @@ namespace Keysight.N5467X.FwAdapter3
                     // The xsi:type attribute picks the step class; an absent attribute gives an
                     // empty string.
                     string scriptTypeID = ichild.GetAttribute("xsi:type");
-                    var result = TestStep.MakeStepFromXml(scriptTypeID, ichild, FrameworkApi.Framework.Api.UdaStepNamespace);
-                    return result;
+                    return TestStep.MakeStepFromXml(scriptTypeID, ichild, FrameworkApi.Framework.Api.UdaStepNamespace);
                 }
             }
             return null;

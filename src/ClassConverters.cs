@@ -119,8 +119,7 @@ namespace Keysight.N5467X.FwAdapter3
 
         public static SiclAdapter ToUdaType(Sicl io)
         {
-            var result = new SiclAdapter(io);
-            return result;
+            return new SiclAdapter(io);
         }
 
         public static Sicl ToFwType(this IFwSiclAdapter io)

@@ -24,8 +24,7 @@ namespace Keysight.N5467X.FwAdapter3
         #region Methods - Public
         public IFwTellArgsAdapter MakeTellArgsAdapter()
             {
-            var result = new TellArgsAdapter(new TellArgs());
-            return result;
+            return new TellArgsAdapter(new TellArgs());
             }
 
         /// <summary>
@@ -34,56 +33,47 @@ namespace Keysight.N5467X.FwAdapter3
         /// </summary>
         public IFwUserResponsePairAdapter MakeUserResponsePairAdapter(DialogResult dr, string data)
             {
-            var result = new UserResponsePairAdapter(new Keysight.DigitalTestApps.Framework.AppUtils.UserMsg.UserResponsePair(dr, data));
-            return result;
+            return new UserResponsePairAdapter(new Keysight.DigitalTestApps.Framework.AppUtils.UserMsg.UserResponsePair(dr, data));
             }
 
         public IFwAskForDataArgsAdapter MakeAskForDataArgsAdapter()
             {
-            var result = new AskForDataArgsAdapter(new AskForDataArgs());
-            return result;
+            return new AskForDataArgsAdapter(new AskForDataArgs());
             }
 
         public IFwMessageEventArgsAdapter MakeMessageEventArgsAdapter()
             {
-            var result = new MessageEventArgsAdapter(new MessageEventArgs());
-            return result;
+            return new MessageEventArgsAdapter(new MessageEventArgs());
             }
 
         public IFwUserMsgDlgAdapter MakeUserMsgDlgAdapter()
             {
-            var result = new UserMsgDlgAdapter(new UserMsgDlg());
-            return result;
+            return new UserMsgDlgAdapter(new UserMsgDlg());
             }
 
         public IFwDataInputDlgAdapter MakeDataInputDlgAdapter()
             {
-            var result = new DataInputDlgAdapter(new DataInputDlg());
-            return result;
+            return new DataInputDlgAdapter(new DataInputDlg());
             }
 
         public IUdaPauseStep MakeUdaPauseStep()
             {
-            var result = new UdaPauseStep();
-            return result;
+            return new UdaPauseStep();
             }
 
         public IUdaDefaultSetupStep MakeUdaDefaultSetupStep()
             {
-            var result = new UdaDefaultSetupStep();
-            return result;
+            return new UdaDefaultSetupStep();
             }
 
         public IUdaGetScpiErrorStep MakeUdaGetScpiErrorStep()
             {
-            var result = new UdaGetScpiErrorStep();
-            return result;
+            return new UdaGetScpiErrorStep();
             }
 
         public IUdaQueryStep MakeUdaQueryStep()
             {
-            var result = new UdaQueryStep();
-            return result;
+            return new UdaQueryStep();
             }
 
         /// <summary>
@@ -92,8 +82,7 @@ namespace Keysight.N5467X.FwAdapter3
         /// </summary>
         public IUdaAbortStep MakeUdaAbortStep()
             {
-            var result = new UdaAbortStep();
-            return result;
+            return new UdaAbortStep();
             }
 
         /// <summary>
@@ -102,98 +91,82 @@ namespace Keysight.N5467X.FwAdapter3
         /// </summary>
         public IUdaCommandFileStep MakeUdaCommandFileStep()
             {
-            var result = new UdaCommandFileStep();
-            return result;
+            return new UdaCommandFileStep();
             }
 
         public IUdaTransferFileStep MakeUdaTransferFileStep()
             {
-            var result = new UdaTransferFileStep();
-            return result;
+            return new UdaTransferFileStep();
             }
 
         public IUdaCommandStep MakeUdaCommandStep()
             {
-            var result = new UdaCommandStep();
-            return result;
+            return new UdaCommandStep();
             }
 
         public IUdaHtmlTableStep MakeUdaHtmlTableStep()
             {
-            var result = new UdaHtmlTableStep();
-            return result;
+            return new UdaHtmlTableStep();
             }
 
         public IUdaLoadFileStep MakeUdaLoadFileStep()
             {
-            var result = new UdaLoadFileStep();
-            return result;
+            return new UdaLoadFileStep();
             }
 
         public IUdaConsoleApplicationStep MakeUdaConsoleApplicationStep()
             {
-            var result = new UdaConsoleApplicationStep();
-            return result;
+            return new UdaConsoleApplicationStep();
             }
 
         public IUdaExternalApplicationStep MakeUdaExternalApplicationStep()
             {
-            var result = new UdaExternalApplicationStep();
-            return result;
+            return new UdaExternalApplicationStep();
             }
 
         public IUdaFinalResultStep MakeUdaFinalResultStep()
             {
-            var result = new UdaFinalResultStep();
-            return result;
+            return new UdaFinalResultStep();
             }
 
         public IUdaReportStep MakeUdaReportStep()
             {
-            var result = new UdaReportStep();
-            return result;
+            return new UdaReportStep();
             }
 
         public IUdaSetVariableStep MakeUdaSetVariableStep()
             {
-            var result = new UdaSetVariableStep();
-            return result;
+            return new UdaSetVariableStep();
             }
 
         public IUdaLowLevelApiCommandStep MakeUdaLowLevelApiCommandStep()
             {
-            var result = new UdaLowLevelApiCommandStep();
-            return result;
+            return new UdaLowLevelApiCommandStep();
             }
 
         public IUdaSleepStep MakeUdaSleepStep()
             {
-            var result = new UdaSleepStep();
-            return result;
+            return new UdaSleepStep();
             }
 
         public IUdaUserMessageStep MakeUdaUserMessageStep()
             {
-            var result = new UdaUserMessageStep();
-            return result;
+            return new UdaUserMessageStep();
             }
 
         public IUdaListSelectionStep MakeUdaListSelectionStep()
             {
-            var result = new UdaListSelectionStep();
-            return result;
+            return new UdaListSelectionStep();
             }
 
         public IUdaWriteFileStep MakeUdaWriteFileStep()
             {
-            var result = new UdaWriteFileStep();
-            return result;
+            return new UdaWriteFileStep();
             }
 
         public IUdaVerifyConditionStep MakeUdaVerifyConditionStep()
             {
-            var result = new UdaVerifyConditionStep();
-            return result;
+            return new UdaVerifyConditionStep();
             }
 
         /// <summary>
@@ -201,8 +174,7 @@ namespace Keysight.N5467X.FwAdapter3
         /// </summary>
         public IFwSiclDeviceAdapter MakeSiclDeviceAdapter()
             {
-            var result = new SiclDeviceAdapter(new SiclDevice()){DetermineErrorNumerically = true};
-            return result;
+            return new SiclDeviceAdapter(new SiclDevice()){DetermineErrorNumerically = true};
             }
 
         /// <summary>
@@ -211,20 +183,17 @@ namespace Keysight.N5467X.FwAdapter3
         /// </summary>
         public IFwSiclAdapter MakeSiclAdapter(IFwSiclDeviceAdapter fwSiclDeviceAdapter)
             {
-            var result = new SiclAdapter(Sicl.Create(ClassConverters.ToFwType(fwSiclDeviceAdapter)));
-            return result;
+            return new SiclAdapter(Sicl.Create(ClassConverters.ToFwType(fwSiclDeviceAdapter)));
             }
 
         public IFwChoiceAdapter MakeChoiceAdapter()
             {
-            var result = new ChoiceAdapter(new Choice());
-            return result;
+            return new ChoiceAdapter(new Choice());
             }
 
         public IFwOneOfNComboAdapter MakeOneOfNComboAdapter()
             {
-            var result = new OneOfNComboAdapter(new OneOfNCombo());
-            return result;
+            return new OneOfNComboAdapter(new OneOfNCombo());
             }
         #endregion
         }

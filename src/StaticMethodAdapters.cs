@@ -19,14 +19,12 @@ namespace Keysight.N5467X.FwAdapter3
     {
         public string TrimStart(string text, string prefix)
         {
-            string retVal = DigitalTestApps.Framework.Remote.StringUtils.TrimStart(text, prefix);
-            return retVal;
+            return DigitalTestApps.Framework.Remote.StringUtils.TrimStart(text, prefix);
         }
 
         public string TrimEnd(string text, string suffix)
         {
-            string retVal = DigitalTestApps.Framework.Remote.StringUtils.TrimEnd(text, suffix);
-            return retVal;
+            return DigitalTestApps.Framework.Remote.StringUtils.TrimEnd(text, suffix);
         }
 
         /// <summary>
@@ -35,21 +33,18 @@ namespace Keysight.N5467X.FwAdapter3
         public string MessageTypeToString(EMsgType e)
         {
             var actual = EnumConverters.ToFwType(e);
-            var retVal = Keysight.DigitalTestApps.Framework.AppUtils.UserMsg.ToString(actual);
-            return retVal;
+            return Keysight.DigitalTestApps.Framework.AppUtils.UserMsg.ToString(actual);
         }
 
         public MessageBoxIcon MessageTypeToIcon(EMsgType e)
         {
             var actual = EnumConverters.ToFwType(e);
-            var retVal = DigitalTestApps.Framework.AppUtils.UserMsg.ToIcon(actual);
-            return retVal;
+            return DigitalTestApps.Framework.AppUtils.UserMsg.ToIcon(actual);
         }
 
         public List<string> ReadFileIntoList(string s)
         {
-            var retVal = DigitalTestApps.Framework.AppUtils.Utilities.FileUtils.ReadFileIntoList(s);
-            return retVal;
+            return DigitalTestApps.Framework.AppUtils.Utilities.FileUtils.ReadFileIntoList(s);
         }
 
         public void LogEvent(string s)
@@ -78,22 +73,19 @@ namespace Keysight.N5467X.FwAdapter3
 
         public DialogResult Ask(Form parent, string message, string caption, MessageBoxButtons mbb, MessageBoxDefaultButton mbdb)
         {
-            var retVal = DigitalTestApps.Framework.AppUtils.UserMsg.Ask(parent, message, caption, mbb, mbdb);
-            return retVal;
+            return DigitalTestApps.Framework.AppUtils.UserMsg.Ask(parent, message, caption, mbb, mbdb);
         }
 
         public DialogResult Ask(Form parent, MessageEventArgsWrapper argsWrapper)
         {
             var args = argsWrapper.ToFwType();
-            var retVal = DigitalTestApps.Framework.AppUtils.UserMsg.Ask(parent, args);
-            return retVal;
+            return DigitalTestApps.Framework.AppUtils.UserMsg.Ask(parent, args);
         }
 
         public string AskForData(Form parent, AskForDataArgsWrapper argsWrapper)
         {
             var args = argsWrapper.ToFwType();
-            var filePath = DigitalTestApps.Framework.AppUtils.UserMsg.AskForData(parent, args);
-            return filePath;
+            return DigitalTestApps.Framework.AppUtils.UserMsg.AskForData(parent, args);
         }
 
         /// <summary>
@@ -150,14 +142,12 @@ namespace Keysight.N5467X.FwAdapter3
 
         public List<string> ParseMessageBoxButtonNames(string messageBoxButtons)
         {
-            var retVal = DigitalTestApps.Framework.Remote.StringUtils.ParseMessageBoxButtonNames(messageBoxButtons);
-            return retVal;
+            return DigitalTestApps.Framework.Remote.StringUtils.ParseMessageBoxButtonNames(messageBoxButtons);
         }
 
         public String FormatSci(double num, int NumSigFigs)
         {
-            var retVal = DigitalTestApps.Framework.AppUtils.Utils.FormatSci(num, NumSigFigs);
-            return retVal;
+            return DigitalTestApps.Framework.AppUtils.Utils.FormatSci(num, NumSigFigs);
         }
 
         /// <summary>
@@ -166,8 +156,7 @@ namespace Keysight.N5467X.FwAdapter3
         public IFwNode Parse(String expression, bool forUda)
         {
             Node rootNode = Keysight.DigitalTestApps.Framework.TestSteps.Evaluator.mParser.Parse(expression, forUda);
-            var retVal = NodeAdapter.MakeNode(rootNode);
-            return retVal;
+            return NodeAdapter.MakeNode(rootNode);
         }
 
         public void SetUserMsgUdaFlag()
@@ -197,8 +186,7 @@ namespace Keysight.N5467X.FwAdapter3
         /// <param name="max">high limit</param>
         public string MakeLimitSummary(LimitsType type, string min, string max)
         {
-            string retVal = DigitalTestApps.Framework.TestSteps.Steps.ComplianceLimits.MakeLimitSummary(type.ToFwType(), min, max);
-            return retVal;
+            return DigitalTestApps.Framework.TestSteps.Steps.ComplianceLimits.MakeLimitSummary(type.ToFwType(), min, max);
         }
 
         /// <summary>
@@ -439,8 +427,7 @@ namespace Keysight.N5467X.FwAdapter3
 
         public double RoundToDouble(double value, int roundToPlace)
         {
-            var retVal = Keysight.DigitalTestApps.Framework.AppUtils.Utils.RoundToDouble(value, roundToPlace);
-            return retVal;
+            return Keysight.DigitalTestApps.Framework.AppUtils.Utils.RoundToDouble(value, roundToPlace);
         }
 
         /// <summary>

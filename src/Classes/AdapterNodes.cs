@@ -25,8 +25,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
             {
                 // The index is passed straight to the framework node, so its range checks apply.
                 var realNode = mFwObject[i];
-                var result = MakeNode(realNode);
-                return result;
+                return MakeNode(realNode);
             }
         }
 
@@ -72,8 +71,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 
         public override string ToString()
         {
-            var result = mFwObject.ToString();
-            return result;
+            return mFwObject.ToString();
         }
     }
 
@@ -88,8 +86,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 
         public override string ToString()
         {
-            var result = mFwObject.ToString();
-            return result;
+            return mFwObject.ToString();
         }
     }
 }

@@ -77,8 +77,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
         public bool Evaluate(IFwEvaluator eval, double value, ref double margin)
         {
 
-            bool returnValue = this.mFwObject.Evaluate(Keysight.N5467X.FwAdapter3.ClassConverters.ToFwType(eval), value, ref margin);
-            return returnValue;
+            return this.mFwObject.Evaluate(Keysight.N5467X.FwAdapter3.ClassConverters.ToFwType(eval), value, ref margin);
 
         }
     }

@@ -38,8 +38,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 
         public override string ToString()
         {
-            string returnValue = this.mFwObject.ToString();
-            return returnValue;
+            return this.mFwObject.ToString();
         }
 
         /// <summary>
@@ -52,8 +51,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
             {
 
                 Node itemValue = this.mFwObject[idx];
-                IFwNode idxReturnValue = NodeAdapter.MakeNode(itemValue);
-                return idxReturnValue;
+                return NodeAdapter.MakeNode(itemValue);
 
             }
         }

@@ -20,8 +20,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 
         public override string ToString()
         {
-            string returnValue = this.mFwObject.ToString();
-            return returnValue;
+            return this.mFwObject.ToString();
         }
     }
 }

@@ -23,8 +23,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 
         public string Query(string query)
         {
-            string retVal = mFwObject.Query(query);
-            return retVal;
+            return mFwObject.Query(query);
         }
 
         public void Output(string command)
@@ -39,8 +38,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 
         public bool Connect()
         {
-            bool retVal = mFwObject.Connect();
-            return retVal;
+            return mFwObject.Connect();
         }
 
         public void Disconnect()
@@ -54,8 +52,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
         /// </summary>
         public byte[] GetIeeeBlock(string query, long timeoutInMilliSeconds, int maxLength, ref int actualLength)
         {
-            var arr = mFwObject.GetIeeeBlock(query, timeoutInMilliSeconds, maxLength, ref actualLength);
-            return arr;
+            return mFwObject.GetIeeeBlock(query, timeoutInMilliSeconds, maxLength, ref actualLength);
         }
 
         public void SendIeeeBlock(string scpi, string sourceFullPath, long timeoutInMilliSeconds)

@@ -46,8 +46,7 @@ namespace Keysight.N5467X.FwAdapter3.Classes
 		/// </summary>
 		public DialogResult ShowDialog(Form form)
 		{
-			DialogResult dialogResult = mFwObject.ShowDialog(form);
-			return dialogResult;
+			return mFwObject.ShowDialog(form);
 		}
 
 		public void Dispose()

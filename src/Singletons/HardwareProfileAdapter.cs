@@ -134,15 +134,13 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
 		public string MakeFileTransferDestinationPath_RequiresFsl14 (IFwSiclAdapter siclAdapter)
 		{
 			Sicl sicl = ClassConverters.ToFwType(siclAdapter);
-			string path = Adapter.ExecuteDynamicFwCall("MakeFileTransferDestinationPath", sicl)[0].ToString();
-			return path;
+			return Adapter.ExecuteDynamicFwCall("MakeFileTransferDestinationPath", sicl)[0].ToString();
 		}
 
 		public string MakeFileTransferScpiQuery_RequiresFsl16 (IFwSiclAdapter siclAdapter)
 		{
 			Sicl sicl = ClassConverters.ToFwType(siclAdapter);
-			string query = Adapter.ExecuteDynamicFwCall("MakeFileTransferScpiQuery", sicl)[0].ToString();
-			return query;
+			return Adapter.ExecuteDynamicFwCall("MakeFileTransferScpiQuery", sicl)[0].ToString();
 		}
 
 		public bool IsLocalHostAScope ()
@@ -207,8 +205,7 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
 		{
 			// No fallback here; this needs host level Fsl15 and throws if the call is missing.
 			string minimumVersionsOfScope = Adapter.ExecuteDynamicFwCall("GetMinimumScopeVersionsInfoForFeature", featureName)[0].ToString();
-			ScopeVersionContainer scopeVersionContainer = new ScopeVersionContainer(minimumVersionsOfScope);
-			return scopeVersionContainer;
+			return new ScopeVersionContainer(minimumVersionsOfScope);
 		}
 
 		public ScopeVersionContainer GetVersionInfoOfScope_RequiresFsl15(string siclAddress)
@@ -270,8 +267,7 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
 			object[] results = Adapter.ExecuteDynamicFwCall("ConnectToInstrument", deviceLabel, siclAddress);
 			// Returns the address the host reports from the connection, which may differ from the
 			// one passed in.
-			string sicladdr = results[0].ToString();
-			return sicladdr;
+			return results[0].ToString();
 		}
 	}
 }

@@ -24,8 +24,7 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
         {
             var sicl = FW.IO.GetConnection(name);
             var adapter = new SiclAdapter(sicl);
-            var wrapper = new SiclWrapper(adapter);
-            return wrapper;
+            return new SiclWrapper(adapter);
         }
     }
 }

@@ -20,14 +20,12 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
         public string UserDefinedSubDir => "uda";
         public bool SetSetting(string settingName, string newVal)
         {
-            bool retVal = Settings.GetInstance().SetSetting(settingName, newVal);
-            return retVal;
+            return Settings.GetInstance().SetSetting(settingName, newVal);
         }
 
         public string GetSetting(string variableName)
         {
-            string retVal = Settings.GetInstance().GetSetting(variableName);
-            return retVal;
+            return Settings.GetInstance().GetSetting(variableName);
         }
         /// <summary>
         /// The name says "internal string var", but the call checks the general framework settings
@@ -35,8 +33,7 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
         /// </summary>
         public bool HasInternalStringVar(string variableName)
         {
-            bool val = Settings.GetInstance().HasSetting(variableName);
-            return val;
+            return Settings.GetInstance().HasSetting(variableName);
         }
 
         public void RemoveInternalStringVar(string variableName)

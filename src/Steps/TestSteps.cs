@@ -48,8 +48,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             {
             get
               {
-              var result = Api.Singletons.Evaluator.SubstituteVars(mMessage);
-              return result;
+              return Api.Singletons.Evaluator.SubstituteVars(mMessage);
               }
             set { mMessage = value; }
             }

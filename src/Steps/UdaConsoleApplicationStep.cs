@@ -376,8 +376,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		private Boolean mNeedVerifyResult()
 		{
-			bool needVerifyResult = mNeedVerifySuccess() || mNeedVerifyFailure();
-			return needVerifyResult;
+			return mNeedVerifySuccess() || mNeedVerifyFailure();
 		}
 
 		private Boolean mNeedVerifyFailure()

@@ -65,8 +65,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		{ 
 			get 
 			{
-				string substitutedArgs = Api.Singletons.Evaluator.SubstituteVars(this.mArgs);
-				return substitutedArgs;
+				return Api.Singletons.Evaluator.SubstituteVars(this.mArgs);
 			}
 			set { this.mArgs = value; }
 		}

@@ -52,8 +52,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             {
                 // Variables are substituted on every read. The stored value keeps its variable
                 // references.
-                var retVal = FrameworkApi.Framework.Api.Singletons.Evaluator.SubstituteVars(mSourceFullPath);
-                return retVal;
+                return FrameworkApi.Framework.Api.Singletons.Evaluator.SubstituteVars(mSourceFullPath);
             }
 
             set

@@ -78,16 +78,14 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		public string Execute(Form debugRunDialog)
 		{
-			string result = mExecute(debugRunDialog, null);
-			return result;
+			return mExecute(debugRunDialog, null);
 		}
 
 		private string mExecute(Form debugRunDialog, IWin32Window generatedAppWindow)
 		{
 			// With a debug dialog the UI work is marshalled onto that dialog's thread through
 			// Invoke; otherwise it runs on the calling thread with the main window as parent.
-			string result = debugRunDialog != null ? debugRunDialog.Invoke(new Func<Form, string>(mExecuteInUi), debugRunDialog).ToString() : mExecuteInUi(generatedAppWindow);
-			return result;
+			return debugRunDialog != null ? debugRunDialog.Invoke(new Func<Form, string>(mExecuteInUi), debugRunDialog).ToString() : mExecuteInUi(generatedAppWindow);
 		}
 
 		private string mExecuteInUi(IWin32Window parent)
@@ -201,8 +199,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		private static string mAggregateItemsIntoString(IEnumerable<string> items)
 		{
-			string finalResult = items.Aggregate(string.Empty, (current, item) => current + item + ItemSeparator);
-			return finalResult;
+			return items.Aggregate(string.Empty, (current, item) => current + item + ItemSeparator);
 		}
 
 		private void mStoreResultInFile(IEnumerable<string> items)

@@ -57,8 +57,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         {
             get
             {
-                string expanded = Singletons.Evaluator.SubstituteVars( this.mScpiPrefix);
-                return expanded;
+                return Singletons.Evaluator.SubstituteVars( this.mScpiPrefix);
             }
             set
             {
@@ -70,8 +69,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         {
             get
             {
-                string expanded = Singletons.Evaluator.SubstituteVars( this.mSourceFullPath);
-                return expanded;
+                return Singletons.Evaluator.SubstituteVars( this.mSourceFullPath);
             }
             set
             {
@@ -83,8 +81,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         {
             get
             {
-                string expanded = Singletons.Evaluator.SubstituteVars( this.mTransferSuffix);
-                return expanded;
+                return Singletons.Evaluator.SubstituteVars( this.mTransferSuffix);
             }
             set
             {
@@ -214,8 +211,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         // :_disk:load:lim "c:/users/test/bins/ny_lim_bin.lim"
         private string mGenerateScpiCommand( string scpiPrefix, string fullPath)
         {
-            string scpiCommand = scpiPrefix + " '" + fullPath + "'";
-            return scpiCommand;
+            return scpiPrefix + " '" + fullPath + "'";
         }
 
         private class FileTranferer

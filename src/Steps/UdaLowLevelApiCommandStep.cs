@@ -85,8 +85,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		{
 			get
 			{
-				bool isConnectionChangeCommand = mCommand.IsConnectionChangeCommand;
-				return isConnectionChangeCommand;
+				return mCommand.IsConnectionChangeCommand;
 			}
 		}
 
@@ -94,8 +93,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		{
 			get
 			{
-				string command = mCommand.Command;
-				return command;
+				return mCommand.Command;
 			}
 		}
 
@@ -113,20 +111,17 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		/// </summary>
 		public string Execute()
 		{
-			string result = mCommand.DoCommand(true);
-			return result;
+			return mCommand.DoCommand(true);
 		}
 
 		public string Validate()
 		{
-			string result = mCommand.Validate();
-			return result;
+			return mCommand.Validate();
 		}
 
 		public bool ReferencesConfig(string variableName)
 		{
-			bool referencesConfig = mCommand.ReferencesConfig(variableName);
-			return referencesConfig;
+			return mCommand.ReferencesConfig(variableName);
 		}
 
 		public void ChangeConfigReference(string currentName, string newName)
@@ -136,8 +131,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		public bool ReferencesConnection(string connectionName)
 		{
-			bool referencesConnection = mCommand.ReferencesConnection(connectionName);
-			return referencesConnection;
+			return mCommand.ReferencesConnection(connectionName);
 		}
 
 		public void ChangeConnectionReference(string currentName, string newName)
@@ -147,8 +141,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		public bool ReferencesInternalVariable(string variableName)
 		{
-			bool referencesInternalVariable = mCommand.ReferencesInternalVariable(variableName);
-			return referencesInternalVariable;
+			return mCommand.ReferencesInternalVariable(variableName);
 		}
 
 		public void ChangeInternalVariable(string currentName, string newName)
@@ -158,8 +151,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 		public string GetParameter(int parmNum)
 		{
-			string parmValue = mCommand.GetParameter(parmNum);
-			return parmValue;
+			return mCommand.GetParameter(parmNum);
 		}
 	}
 }

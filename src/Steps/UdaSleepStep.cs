@@ -41,8 +41,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 				double value = Api.Singletons.Evaluator.Evaluate(step);
 				// The cast truncates toward zero: 2.9 becomes "2", -1.5 becomes "-1".
 				string text = ((int)value).ToString(CultureInfo.InvariantCulture);
-				string answer = text.Trim().TrimStart('+');
-				return answer;
+				return text.Trim().TrimStart('+');
 			}
 			set { mDuration = value; }
 		}
@@ -60,8 +59,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		public string Execute(IMathModel functionExecutor)
 		{
 			mMathModel = functionExecutor;
-			string duration = mExecute();
-			return duration;
+			return mExecute();
 		}
 
 		private string mExecute()

@@ -72,8 +72,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			{
 				// Variables are substituted on every read, not when the value is set, so a path
 				// can follow values that change during the run.
-				string returnValue = Api.Singletons.Evaluator.SubstituteVars(mSourceFullPath);
-				return returnValue;
+				return Api.Singletons.Evaluator.SubstituteVars(mSourceFullPath);
 			}
 			set { mSourceFullPath = value; }
 		}
@@ -82,8 +81,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		{
 			get
 			{
-				string returnValue = Api.Singletons.Evaluator.SubstituteVars(mDestinationFullPath);
-				return returnValue;
+				return Api.Singletons.Evaluator.SubstituteVars(mDestinationFullPath);
 			}
 			set { mDestinationFullPath = value; }
 		}

@@ -62,8 +62,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         {
             get
             {
-                string expanded = Singletons.Evaluator.SubstituteVars( this.mInteraction);
-                return expanded;
+                return Singletons.Evaluator.SubstituteVars( this.mInteraction);
             }
             set
             {
@@ -130,22 +129,19 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         /// </summary>
         public string Execute()
         {
-            string result = this.mExecute( null);
-            return result;
+            return this.mExecute( null);
         }
 
         public string Execute(IFwSiclAdapter io)
         {
-            string result = this.mExecute( ClassConverters.ToFwType( io));
-            return result;
+            return this.mExecute( ClassConverters.ToFwType( io));
         }
 
         public string Execute(IMathModel mathModel, IStringModel stringModel)
         {
             this.MathModel = mathModel;
             this.StringModel = stringModel;
-            string result = this.mExecute( null);
-            return result;
+            return this.mExecute( null);
         }
 
         private string mExecute(Keysight.DigitalTestApps.Framework.AppUtils.Sicl io)
@@ -156,8 +152,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             string[] stringArrayResult;
             mHandleInteraction(io, out debugRunMessage, out scalarResult, out doubleArrayResult, out stringArrayResult);
 
-            string result = this.DoExecute(debugRunMessage, scalarResult, doubleArrayResult, stringArrayResult);
-            return result;
+            return this.DoExecute(debugRunMessage, scalarResult, doubleArrayResult, stringArrayResult);
         }
 
         private void mHandleInteraction(Keysight.DigitalTestApps.Framework.AppUtils.Sicl io,

@@ -190,18 +190,14 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
         public string Execute(Form debugRunDialog, IFwOneOfNComboAdapter config)
         {
-            string result = mExecute(debugRunDialog, ClassConverters.ToFwType(config));
-
-            return result;
+            return mExecute(debugRunDialog, ClassConverters.ToFwType(config));
         }
 
         private string mExecute(Form debugRunDialog, OneOfNCombo askForDataConfig)
         {
             // When a debug dialog is given, the prompt runs on that dialog's UI thread through
             // Invoke. Otherwise it runs on the caller's thread.
-            string result = debugRunDialog != null ? debugRunDialog.Invoke((Func<Form, OneOfNCombo, string>)((parent, askForDataConfig1) => (mInUiExecute(askForDataConfig1))), debugRunDialog, askForDataConfig).ToString() : mInUiExecute(askForDataConfig);
-
-            return result;
+            return debugRunDialog != null ? debugRunDialog.Invoke((Func<Form, OneOfNCombo, string>)((parent, askForDataConfig1) => (mInUiExecute(askForDataConfig1))), debugRunDialog, askForDataConfig).ToString() : mInUiExecute(askForDataConfig);
         }
 
         private string mInUiExecute(OneOfNCombo askForDataConfig)
@@ -248,9 +244,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             Api.StaticMethods.Tell(null, tellArgsWrapper);
 
             // "done" for all done-s
-            string returnValue = DialogResult.OK.ToString();
-
-            return returnValue;
+            return DialogResult.OK.ToString();
         }
 
         private string mHandlePost(string substitutedMessage)

@@ -309,8 +309,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			MessageBoxButtons buttons = mMakeButtons(action);
 
 			MessageBoxDefaultButton button = mMakeDefaultButton(action);
-			DialogResult response = Api.StaticMethods.Ask(parent, message, "Problem Detected", buttons, button);
-			return response;
+			return Api.StaticMethods.Ask(parent, message, "Problem Detected", buttons, button);
 		}
 
 		private static MessageBoxDefaultButton mMakeDefaultButton(ConditionViolationAction action)

@@ -44,8 +44,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			{
 				// Variables are substituted on every read, so each execution sees the current
 				// variable values.
-				var result = Singletons.Evaluator.SubstituteVars(mOutputFullPath);
-				return result;
+				return Singletons.Evaluator.SubstituteVars(mOutputFullPath);
 			}
 			set { mOutputFullPath = value; }
 		}
