@@ -26,7 +26,7 @@ namespace Keysight.N5467X.FwAdapter3
         {
             get
             {
-                return 10;
+                return Steps.UdaConsoleApplicationStep.TimeoutGranularity;
             }
         }
 
@@ -34,7 +34,7 @@ namespace Keysight.N5467X.FwAdapter3
         {
             get
             {
-                return "\n";
+                return Steps.UdaListSelectionStep.ItemSeparator;
             }
         }
     }
