@@ -217,10 +217,9 @@ namespace Keysight.N5467X.FwAdapter3
                             mOnStartingTestGroupSteps[name] = step;
                         }
 
-                        var nodes2 = elementRunEvents.GetElementsByTagName("OnUserDefinedTestGroupEnded");
+                        var endedNodes = elementRunEvents.GetElementsByTagName("OnUserDefinedTestGroupEnded");
                         // A missing end element leaves the end step null.
-                        var step2 = nodes2.Count == 0 ? null : mGetRunEventStep(nodes2[0]);
-                        this.mOnUserDefinedGroupStepsEnded = step2;
+                        this.mOnUserDefinedGroupStepsEnded = endedNodes.Count == 0 ? null : mGetRunEventStep(endedNodes[0]);
                         break;
 
                     case ProductType.AddIn:

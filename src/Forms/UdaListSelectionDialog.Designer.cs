@@ -61,8 +61,8 @@ namespace Keysight.N5467X.FwAdapter3.Forms
             this.lstItemNames.Name = "lstItemNames";
             this.lstItemNames.Size = new System.Drawing.Size(311, 147);
             this.lstItemNames.TabIndex = 1;
-            this.lstItemNames.DoubleClick += new System.EventHandler(this.lstGroupNames_DoubleClick);
-            this.lstItemNames.KeyDown += new System.Windows.Forms.KeyEventHandler(this.lstGroupNames_KeyDown);
+            this.lstItemNames.DoubleClick += new System.EventHandler(this.lstItemNames_DoubleClick);
+            this.lstItemNames.KeyDown += new System.Windows.Forms.KeyEventHandler(this.lstItemNames_KeyDown);
             // 
             // btnOK
             // 
@@ -101,7 +101,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
             this.MinimumSize = new System.Drawing.Size(253, 180);
             this.Name = "ListSelectionDialog";
             this.Text = "Move Item To Group";
-            this.Load += new System.EventHandler(this.ListSelectionDialog_Load);
+            this.Load += new System.EventHandler(this.UdaListSelectionDialog_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -50,7 +50,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
         /// Any failure while filling the list is reported and the dialog closes. The caller then
         /// sees a result other than OK.
         /// </summary>
-        private void ListSelectionDialog_Load(object sender, EventArgs e)
+        private void UdaListSelectionDialog_Load(object sender, EventArgs e)
         {
             try
             {
@@ -66,9 +66,9 @@ namespace Keysight.N5467X.FwAdapter3.Forms
         {
             this.txtInstructions.Text = this.Instructions;
 
-            foreach (string confgLabel in this.mItemNames)
+            foreach (string itemName in this.mItemNames)
             {
-                this.lstItemNames.Items.Add(confgLabel);
+                this.lstItemNames.Items.Add(itemName);
             }
 
             this.lstItemNames.Select();
@@ -76,7 +76,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
             var idxItem = 0;
             if (!string.IsNullOrEmpty(this.SelectedItem))
             {
-                idxItem = this.mGetIndexOfConfgLabel(this.SelectedItem);
+                idxItem = this.mGetIndexOfItemName(this.SelectedItem);
             }
 
             if (this.lstItemNames.Items.Count > 0 && this.lstItemNames.Items.Count >= (idxItem - 1))
@@ -99,7 +99,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
         /// Case-insensitive match. Returns 0 when nothing matches, so an unknown SelectedItem
         /// selects the first item.
         /// </summary>
-        private int mGetIndexOfConfgLabel(string label)
+        private int mGetIndexOfItemName(string label)
         {
             for (var i = 0; i < this.lstItemNames.Items.Count; i++)
             {
@@ -119,9 +119,9 @@ namespace Keysight.N5467X.FwAdapter3.Forms
         {
             if (this.MultiSelect)
             {
-                foreach (string confgLabel in this.lstItemNames.SelectedItems)
+                foreach (string itemName in this.lstItemNames.SelectedItems)
                 {
-                    this.SelectedItems.Add(confgLabel);
+                    this.SelectedItems.Add(itemName);
                 }
             }
             else
@@ -137,7 +137,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
         /// <summary>
         /// Enter confirms the current selection; Handled stops further handling of the key.
         /// </summary>
-        private void lstGroupNames_KeyDown(object sender, KeyEventArgs e)
+        private void lstItemNames_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Return)
             {
@@ -147,7 +147,7 @@ namespace Keysight.N5467X.FwAdapter3.Forms
 
         }
 
-        private void lstGroupNames_DoubleClick(object sender, EventArgs e)
+        private void lstItemNames_DoubleClick(object sender, EventArgs e)
         {
             this.mOK();
         }

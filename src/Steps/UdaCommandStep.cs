@@ -52,8 +52,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			{
 				// bool.Parse accepts only "True" or "False" (any case, surrounding whitespace
 				// allowed); anything else throws FormatException and leaves IgnoreError unchanged.
-				bool igment = bool.Parse(value);
-				IgnoreError = igment;
+				IgnoreError = bool.Parse(value);
 				if (IgnoreError)
 				{
 					// User chose to ignore errors: explicitly update the cached value (to bypass a constraint in handling ClearErrors and IgnoreError attributes).

@@ -32,7 +32,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		/// overshoots by up to about this much.
 		/// </summary>
 		public const Int32 TimeoutGranularity = 10;
-		public const string CosoleAppLogFileName = "ConsoleAppLaunchLog.txt";
+		public const string ConsoleAppLogFileName = "ConsoleAppLaunchLog.txt";
 		#endregion
 
 		#region Static Fields
@@ -307,7 +307,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
 			try
 			{
-				string logFile = Path.Combine(this.ConsoleAppLogPath, CosoleAppLogFileName);
+				string logFile = Path.Combine(this.ConsoleAppLogPath, ConsoleAppLogFileName);
 				if(!Directory.Exists(this.ConsoleAppLogPath))
 				{
 					Directory.CreateDirectory(this.ConsoleAppLogPath);
@@ -494,7 +494,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		[EnvironmentPermission(SecurityAction.LinkDemand, Unrestricted = true)]
 		public static void CheckHandleOrphanedConsoleApps(Form parent, String logFilePath)
 		{
-			string logFile = Path.Combine(logFilePath, CosoleAppLogFileName);
+			string logFile = Path.Combine(logFilePath, ConsoleAppLogFileName);
 			if(!File.Exists(logFile))
 			{
 				return;

@@ -193,7 +193,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                     // To work around this, rename the .cal file
                     fileName = "transferred" + this.TransferSuffix + Path.GetExtension( fileName);
                     string pathInTransfer = Path.Combine( pathOnScope, fileName);
-                    new FileTranferer().Execute( io, fileTransferScpiCommand, fullPath, pathInTransfer, (int)base.Timeout);
+                    new FileTransferer().Execute( io, fileTransferScpiCommand, fullPath, pathInTransfer, (int)base.Timeout);
                     destinationDirectory = pathOnScope;
                 }
             }
@@ -214,7 +214,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             return scpiPrefix + " '" + fullPath + "'";
         }
 
-        private class FileTranferer
+        private class FileTransferer
         {
             internal void Execute( Sicl io, string scpi, string sourceFullPath, string destinationFullPath,
                 int timeoutInMilliSeconds)

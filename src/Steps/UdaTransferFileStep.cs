@@ -44,7 +44,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		public override bool ImplementPerformStep()
 		{
 			// Get the Transport Adapter for our instrument 
-			SiclWrapper io = (SiclWrapper) Api.Singletons.IoManager.GetConnection(Instrument);
+			SiclWrapper io = Api.Singletons.IoManager.GetConnection(Instrument);
 
 			// delegate execute
 			Execute(io.RealSicl);

@@ -40,7 +40,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         /// double array or a string array. The unused results are empty or null.
         /// </summary>
         public abstract string DoExecute(string debugRunMessage, string scalarResult,
-            double[] doubleDoubleArrayResult, string[] stringArrayResult);
+            double[] doubleArrayResult, string[] stringArrayResult);
 
         protected IMathModel MathModel { get; set; }
 
@@ -230,10 +230,10 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
                             if( Utils.ProductPlatform == Basics.GeneratedProductPlatform.FlexDca)
                             {
-                                FlexDcaSignalNameSubstituter subtituter = new FlexDcaSignalNameSubstituter();
+                                FlexDcaSignalNameSubstituter substituter = new FlexDcaSignalNameSubstituter();
                                 // Signal names in the command are substituted before the query is
                                 // sent on this platform.
-                                command = subtituter.Execute( command, this.Eval);
+                                command = substituter.Execute( command, this.Eval);
                             }
                             result = io.Query( command);
                         }

@@ -197,7 +197,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         {
             // When a debug dialog is given, the prompt runs on that dialog's UI thread through
             // Invoke. Otherwise it runs on the caller's thread.
-            return debugRunDialog != null ? debugRunDialog.Invoke((Func<Form, OneOfNCombo, string>)((parent, askForDataConfig1) => (mInUiExecute(askForDataConfig1))), debugRunDialog, askForDataConfig).ToString() : mInUiExecute(askForDataConfig);
+            return debugRunDialog != null ? debugRunDialog.Invoke((Func<Form, OneOfNCombo, string>)((parent, config) => mInUiExecute(config)), debugRunDialog, askForDataConfig).ToString() : mInUiExecute(askForDataConfig);
         }
 
         private string mInUiExecute(OneOfNCombo askForDataConfig)

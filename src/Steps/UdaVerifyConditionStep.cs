@@ -154,7 +154,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		public override bool ImplementPerformStep()
 		{
 			// Get the Transport Adapter for our instrument
-			SiclWrapper sicl = (SiclWrapper) Api.Singletons.IoManager.GetConnection(Target);
+			SiclWrapper sicl = Api.Singletons.IoManager.GetConnection(Target);
 
 			// Convert from FW type
 			Sicl fwsicl = ClassConverters.ToFwType(sicl.RealSicl);
@@ -174,7 +174,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			{
 				// Runs on the debug dialog's UI thread so that the retry prompts have that dialog
 				// as their parent.
-				debugRunDialog.Invoke((Action<Form, Sicl>)((parent, io1) => mInUiExecute(parent, io1)), debugRunDialog, io);
+				debugRunDialog.Invoke((Action<Form, Sicl>)((parent, connection) => mInUiExecute(parent, connection)), debugRunDialog, io);
 			}
 			else
 			{

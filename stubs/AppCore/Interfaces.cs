@@ -511,7 +511,7 @@ namespace Keysight.N5467X.FrameworkApi
         string Target { get; set; }
         string UseAllParsedValues { get; set; }
         long TimeoutInMilliseconds { get; set; }
-        string DoExecute(string debugRunMessage, string scalarResult, double[] doubleDoubleArrayResult, string[] stringArrayResult);
+        string DoExecute(string debugRunMessage, string scalarResult, double[] doubleArrayResult, string[] stringArrayResult);
         string Execute();
         string Execute(IFwSiclAdapter io);
         string Execute(IMathModel mathModel, IStringModel stringModel);

@@ -48,7 +48,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         public void ConsoleAppLaunchesLogsAndAnswersCommand()
         {
             string path = Launch();
-            Assert.Contains(mName, File.ReadAllText(PathOf("AppData/App/" + UdaConsoleApplicationStep.CosoleAppLogFileName)));
+            Assert.Contains(mName, File.ReadAllText(PathOf("AppData/App/" + UdaConsoleApplicationStep.ConsoleAppLogFileName)));
             Assert.Contains("[Event] Launching console app: " + path, Log);
             Settings.GetInstance().SetSetting("t5arg", "42");
             Assert.Equal("ping 42", Send(path, "ping %STG:t5arg%", "<SuccessText>PING</SuccessText><TimeoutInMilliseconds>5000</TimeoutInMilliseconds>"));
@@ -76,7 +76,7 @@ namespace Keysight.N5467X.FwAdapter3.Tests
         public void OrphanedConsoleAppKeptOnNoKilledOnYes()
         {
             Launch();
-            string log = PathOf("AppData/App/" + UdaConsoleApplicationStep.CosoleAppLogFileName);
+            string log = PathOf("AppData/App/" + UdaConsoleApplicationStep.ConsoleAppLogFileName);
             UdaConsoleApplicationStep.OnAppStartup(null);
             Assert.Contains("-> No", Log);
             Assert.Equal(mName, File.ReadAllText(log).Trim());
