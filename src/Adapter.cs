@@ -53,14 +53,13 @@ namespace Keysight.N5467X.FwAdapter3
         {
             // Packed as the two parameters of the framework method: the service name, then its own
             // argument array.
-            object[] stuff = {propertyOrMethodName, args};
+            object[] invokeArgs = {propertyOrMethodName, args};
 
             try
             {
                 // Invoked reflectively with a null target, so the framework method must be static;
                 // a non-array return comes back as null.
-                var result = FwDynamicServiceExecutor.Invoke(null, stuff);
-                return result as object[];
+                return FwDynamicServiceExecutor.Invoke(null, invokeArgs) as object[];
             }
             catch (TargetInvocationException x)
             {
@@ -76,7 +75,7 @@ namespace Keysight.N5467X.FwAdapter3
             {
                 // Looked up by name on every access, so a framework build without this method
                 // fails only when a dynamic call is made, not at load.
-                var result = typeof (FW).UnderlyingSystemType.GetMethod("ExecuteDynamicService");
+                var result = typeof (FW).GetMethod("ExecuteDynamicService");
 
                 if (result == null)
                     throw new NotImplementedException("ExecuteDynamicService");

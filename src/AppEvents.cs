@@ -32,7 +32,7 @@ namespace Keysight.N5467X.FwAdapter3
         /// Holds the step for the end of the "User Defined" group, or null when the run file has
         /// none.
         /// </summary>
-        private TestStep mOnUserDefinedGroupStepsEnded;
+        private TestStep mOnUserDefinedTestGroupEndedStep;
         //an exit step or null.
         private TestStep mOnAppExitSteps;
 
@@ -168,8 +168,8 @@ namespace Keysight.N5467X.FwAdapter3
             // Marked Ended so a later OnRunEnded does not run the end steps again.
             sRunState = UserDefinedGroupRunState.Ended;
 
-            if (this.mOnUserDefinedGroupStepsEnded is TestStepContainer)
-                mExecuteStepContainerRecursive(this.mOnUserDefinedGroupStepsEnded as TestStepContainer);
+            if (this.mOnUserDefinedTestGroupEndedStep is TestStepContainer)
+                mExecuteStepContainerRecursive(this.mOnUserDefinedTestGroupEndedStep as TestStepContainer);
         }
 
         [EnvironmentPermission(SecurityAction.LinkDemand, Unrestricted = true)]
@@ -219,7 +219,7 @@ namespace Keysight.N5467X.FwAdapter3
 
                         var endedNodes = elementRunEvents.GetElementsByTagName("OnUserDefinedTestGroupEnded");
                         // A missing end element leaves the end step null.
-                        this.mOnUserDefinedGroupStepsEnded = endedNodes.Count == 0 ? null : mGetRunEventStep(endedNodes[0]);
+                        this.mOnUserDefinedTestGroupEndedStep = endedNodes.Count == 0 ? null : mGetRunEventStep(endedNodes[0]);
                         break;
 
                     case ProductType.AddIn:
@@ -258,13 +258,13 @@ namespace Keysight.N5467X.FwAdapter3
             var xmlInnerRunEvent = xmlImplementation.ChildNodes;
             foreach (var node in xmlInnerRunEvent)
             {
-                var ichild = node as XmlElement;
-                if ((ichild != null) && (ichild.Name == "Step"))
+                var childElement = node as XmlElement;
+                if ((childElement != null) && (childElement.Name == "Step"))
                 {
                     // The xsi:type attribute picks the step class; an absent attribute gives an
                     // empty string.
-                    string scriptTypeID = ichild.GetAttribute("xsi:type");
-                    return TestStep.MakeStepFromXml(scriptTypeID, ichild, FrameworkApi.Framework.Api.UdaStepNamespace);
+                    string scriptTypeID = childElement.GetAttribute("xsi:type");
+                    return TestStep.MakeStepFromXml(scriptTypeID, childElement, FrameworkApi.Framework.Api.UdaStepNamespace);
                 }
             }
             return null;

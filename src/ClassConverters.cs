@@ -148,10 +148,10 @@ namespace Keysight.N5467X.FwAdapter3
         {
             // Only the EvaluatorAdapter made in this assembly can be unwrapped; other
             // implementations throw.
-            var temp = fwEvaluator as EvaluatorAdapter;
-            if(temp == null) throw new ArgumentException("Failed to access EvaluatorAdapter");
+            var evaluatorAdapter = fwEvaluator as EvaluatorAdapter;
+            if(evaluatorAdapter == null) throw new ArgumentException("Failed to access EvaluatorAdapter");
 
-            var result = temp.FwObject as Evaluator;
+            var result = evaluatorAdapter.FwObject as Evaluator;
             if (result == null) throw new ArgumentException("Failed to access Evaluator");
             
             return result;

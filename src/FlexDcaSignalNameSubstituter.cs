@@ -41,8 +41,7 @@ namespace Keysight.N5467X.FwAdapter3
 				return interaction;
 			}
 
-			interaction = mCheckReplaceChannelAndDiffReferences(interaction, substitutor);
-			return interaction;
+			return mCheckReplaceChannelAndDiffReferences(interaction, substitutor);
 		}
 
 		#endregion
@@ -149,11 +148,7 @@ namespace Keysight.N5467X.FwAdapter3
 			var interactionUpper = interaction.ToUpper();
 			// DIFF...:DMOD commands carry names that must stay as written, so they are not
 			// rewritten at all.
-			if (interactionUpper.StartsWith(":DIFF") && interactionUpper.Contains(":DMOD"))
-			{
-				return true;
-			}
-			return false;
+			return interactionUpper.StartsWith(":DIFF") && interactionUpper.Contains(":DMOD");
 		}
 
 		private void mFinishWord(Func<string, string> substitutor, ref string currentWord, ref string result)
@@ -191,16 +186,14 @@ namespace Keysight.N5467X.FwAdapter3
 			// original case and spacing.
 			var channelRegex = new Regex(@"\Achan(nel)?[1-8]+[a-d]?\Z");
 			name = name.Trim().ToLower();
-			var m = channelRegex.Match(name);
-			return m.Success;
+			return channelRegex.Match(name).Success;
 		}
 
 		private bool mIsDiffName(string name)
 		{
 			var diffRegex = new Regex(@"\Adiff[1-8]+[a-d]?\Z");
 			name = name.Trim().ToLower();
-			var m = diffRegex.Match(name);
-			return m.Success;
+			return diffRegex.Match(name).Success;
 		}
 
 		#endregion

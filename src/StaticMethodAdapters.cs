@@ -443,8 +443,7 @@ namespace Keysight.N5467X.FwAdapter3
                 retVal += o + ",";
             }
 
-            retVal = retVal.TrimEnd(',');
-            return retVal;
+            return retVal.TrimEnd(',');
         }
     }
 }

@@ -110,9 +110,7 @@ namespace Keysight.N5467X.FwAdapter3.Singletons
 
 			try
 			{
-				string strInterfaceVersion;
-				strInterfaceVersion = Adapter.ExecuteDynamicFwCall("AddInInterfaceVersion")[0].ToString();
-				interfaceVersion = new Version(strInterfaceVersion);
+				interfaceVersion = new Version(Adapter.ExecuteDynamicFwCall("AddInInterfaceVersion")[0].ToString());
 			}
 			catch(NotImplementedException)
 			{
