@@ -6,22 +6,10 @@ using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.DigitalTestApps.Framework.TestSteps.Utilities;
 using Keysight.DigitalTestApps.Framework.Utility;
 using Keysight.N5467X.FrameworkApi;
-using Keysight.DigitalTestApps.Framework.AppUtils;
 using Keysight.DigitalTestApps.Framework.Basics;
-using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.GeneratedAppCore;
 using System.Xml.XPath;
-using System;
-using System.Reflection;
-using System.Xml.XPath;
-using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.DigitalTestApps.Framework.TestSteps.Utilities;
-using Keysight.DigitalTestApps.Framework.Utility;
-using Keysight.N5467X.FrameworkApi;
-using Keysight.DigitalTestApps.Framework.Basics;
-using Keysight.N5467X.FrameworkApi;
 using System.Windows.Forms;
-using Keysight.N5467X.GeneratedAppCore;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
 {

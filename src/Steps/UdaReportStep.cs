@@ -9,7 +9,6 @@ using Keysight.DigitalTestApps.Framework.TestSteps.Utilities;
 using Keysight.DigitalTestApps.Framework.Utility;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.Basics;
-using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.GeneratedAppCore;
 
 namespace Keysight.N5467X.FwAdapter3.Steps

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Security.Permissions;
 using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.AppUtils;
-using Keysight.N5467X.FrameworkApi;
 using static Keysight.DigitalTestApps.Framework.AutomatedTestEngine.Framework.FW;
 using Keysight.DigitalTestApps.Framework.TestSteps.Steps;
 using Keysight.N5467X.GeneratedAppCore;

@@ -10,7 +10,6 @@ using Keysight.N5467X.FrameworkApi;
 using Keysight.N5467X.FrameworkApi.Framework;
 using Keysight.N5467X.GeneratedAppCore;
 using Keysight.N5467X.Basics;
-using Keysight.N5467X.FrameworkApi;
 using Keysight.DigitalTestApps.Framework.AppUtils.Utilities;
 
 namespace Keysight.N5467X.FwAdapter3.Steps
