@@ -173,8 +173,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
                     line = line.Trim();
 
-                    Match m = rx.Match(line);
-                    if (!m.Success)
+                    if (!rx.IsMatch(line))
                         {
                         // "*OPC?" makes the step before it wait for the operation to complete.
                         // When it is the first command in the file there is no previous step, so

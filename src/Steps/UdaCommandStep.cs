@@ -65,7 +65,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		{
 		    get { return DoOpc.ToString(CultureInfo.InvariantCulture); }
 			// Same parsing rule as IgnoreLeaveError: only "True"/"False" text is accepted.
-			set { bool v = bool.Parse(value); DoOpc = v; return; }
+			set { DoOpc = bool.Parse(value); return; }
 		}
 		#endregion
 

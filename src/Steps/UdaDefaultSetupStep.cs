@@ -42,8 +42,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
         /// </summary>
         public void Execute(IFwSiclAdapter siclAdapter)
         {
-            var siclWrapper = siclAdapter.ToFwType();
-            FW.Run.DoScopePreset(siclWrapper);
+            FW.Run.DoScopePreset(siclAdapter.ToFwType());
         }
         #endregion
     }

@@ -115,9 +115,9 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                 {
                     var theRow = new DigitalTestApps.Framework.Remote.TableData.Row();
 
-                    foreach (var colRow in split)
+                    foreach (var cellText in split)
                     {
-                        theRow.AddColumn(new DigitalTestApps.Framework.Remote.TableData.Column(colRow));
+                        theRow.AddColumn(new DigitalTestApps.Framework.Remote.TableData.Column(cellText));
                     }
 
                     mTable.AddRow(theRow);
