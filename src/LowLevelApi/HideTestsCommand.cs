@@ -27,11 +27,11 @@ namespace Keysight.N5467X.FwAdapter3.LowLevelApi
 
 		override protected string Do()
 		{
-			string str = GetParameter(1);
+			string idList = GetParameter(1);
 			// "100,101" yields IDs 100 and 101; a non-numeric or empty entry, as in "100,,101",
 			// makes int.Parse throw when the step runs.
-			string[] strArr = str.Split(',');
-			var ids = strArr.Select(id => int.Parse(id));
+			string[] idTexts = idList.Split(',');
+			var ids = idTexts.Select(id => int.Parse(id));
 			// The list is built before the call, so every ID is parsed before any test is hidden.
 			Tests.HideTests(new List<int>(ids));
 			return (string.Empty);

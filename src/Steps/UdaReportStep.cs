@@ -195,11 +195,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
         private bool mParseValues()
         {
-            if( string.IsNullOrEmpty( this.ParseCharacters))
-            {
-                return false;
-            }
-            return true;
+            return !string.IsNullOrEmpty( this.ParseCharacters);
         }
 
         private class ExistingFullPathPropertySetter

@@ -37,8 +37,8 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 		{
 			get
 			{
-				string step = mMathModel.Execute(mDuration, Api.Singletons.Evaluator);
-				double value = Api.Singletons.Evaluator.Evaluate(step);
+				string mathResult = mMathModel.Execute(mDuration, Api.Singletons.Evaluator);
+				double value = Api.Singletons.Evaluator.Evaluate(mathResult);
 				// The cast truncates toward zero: 2.9 becomes "2", -1.5 becomes "-1".
 				string text = ((int)value).ToString(CultureInfo.InvariantCulture);
 				return text.Trim().TrimStart('+');

@@ -165,9 +165,9 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             // integer even where no parsing happens.
             int index = int.Parse( this.IndexToUseOneBased) - 1;
             InteractionType type = (InteractionType)Enum.Parse( typeof(InteractionType), this.InteractionType);
-            // Despite its name, this flag only controls the trimming of whitespace and a leading
+            // This flag controls the trimming of whitespace and a leading
             // '+' at the end; text-like results switch it off so they are kept exactly as read.
-            bool debugRun = true;
+            bool trimResult = true;
             switch( type)
             {
                 case Basics.InteractionType.AppResource:
@@ -268,7 +268,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                                     break;
                             }
                             // Special handling in base method, prevent adapting to Double
-                            debugRun = false;
+                            trimResult = false;
                         }
                         else
                         {
@@ -298,7 +298,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                     }
 
                     // Special handling in base method, prevent adapting to Double
-                    debugRun = false;
+                    trimResult = false;
                     break;
 
                 case Basics.InteractionType.MathExpression:
@@ -353,7 +353,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
                         }
                     }
                     // Special handling in base method, prevent adapting to Double
-                    debugRun = false;
+                    trimResult = false;
                     break;
 
                 default:
@@ -361,7 +361,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             }
 
             // Strip the leading plus sign, if present, and the white space
-            if( debugRun)
+            if( trimResult)
             {
                 // For example, " +1.5E-3\n" becomes "1.5E-3". This runs only for numeric-style
                 // results.
@@ -377,11 +377,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 
         private bool mParseValues()
         {
-            if( string.IsNullOrEmpty( this.ParseCharacters))
-            {
-                return false;
-            }
-            return true;
+            return !string.IsNullOrEmpty( this.ParseCharacters);
         }
 
         private void mWrapInteractionVariableClausesInDoubleQuotes()

@@ -278,10 +278,10 @@ namespace Keysight.N5467X.FwAdapter3.Steps
             {
                 messageEventArgsWrapper.SuppressionResponse = mAskSuppressionResponse;
             }
-            DialogResult returnValue = Api.StaticMethods.Ask(null, messageEventArgsWrapper);
+            DialogResult answer = Api.StaticMethods.Ask(null, messageEventArgsWrapper);
 
             // "done" for all done-s
-            string result = returnValue.ToString();
+            string result = answer.ToString();
             // The answer is stored as the DialogResult name, for example "Yes" or "Cancel".
             Api.Singletons.Settings.SetSetting(AskVariableName, result);
 

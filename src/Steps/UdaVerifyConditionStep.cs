@@ -206,18 +206,18 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			while (true)
 			{
 				// query our instrument
-				string queryResponse = Query;
+				string queryText = Query;
 
                 // translate signal name on FlexDCA
                 if (GeneratedAppCore.Utils.ProductPlatform == GeneratedProductPlatform.FlexDca)
                 {
                     // On FlexDCA, signal names in the query text are translated before the query
                     // is sent.
-                    queryResponse = new FlexDcaSignalNameSubstituter().Execute(queryResponse, Eval);
+                    queryText = new FlexDcaSignalNameSubstituter().Execute(queryText, Eval);
                 }
 
                 // get instrument response
-                string instrResponse = io.Query(queryResponse);
+                string instrResponse = io.Query(queryText);
 
 				double doubleToCompare;
 

@@ -57,7 +57,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 			set { mWriteMode = (WriteFileMode) Enum.Parse(typeof (WriteFileMode), value); }
 		}
 
-		public override string DoExecute(string result, string scalarToWrite, double[] doubleArrayToWrite, string[] stringArrayToWrite)
+		public override string DoExecute(string debugRunMessage, string scalarToWrite, double[] doubleArrayToWrite, string[] stringArrayToWrite)
 		{
 			if (string.IsNullOrEmpty(OutputFullPath))
 			{
@@ -129,7 +129,7 @@ namespace Keysight.N5467X.FwAdapter3.Steps
 					streamWriter.Close();
 				}
 			}
-			return result;
+			return debugRunMessage;
 		}
 		#endregion
 
